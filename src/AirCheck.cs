@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.Device.Location;
+
+namespace KML_Tool
+{
+    class AirCheck
+    {
+        private List<GeoCoordinate> points = new List<GeoCoordinate>();
+        private List<string> polygons = new List<string>();
+        private Dictionary<string, string> polygonFormats = new Dictionary<string, string>();
+        string _startYYYYMMDD = "";
+        string _endYYYYMMDD = "";
+        string airspaceDate = "";
+        string airspaceId = "";
+
+        /// <summary>
+        /// The file name has its directory removed. Its ID is read from index 9 up to the next
+        /// underscore, and the 8 characters after that underscore are the date. A shorter name, or
+        /// one without that underscore, throws.
+        /// </summary>
+        public AirCheck(string airspaceFilename)
+        {
+            int index = airspaceFilename.LastIndexOf(@"\"); if (index >= 0) airspaceFilename = airspaceFilename.Substring(index + 1);
+            index = airspaceFilename.IndexOf("_", 9);
+            airspaceId = airspaceFilename.Substring(9, index - 9).ToUpper();
+            airspaceDate = airspaceFilename.Substring(index + 1, 8);
+            polygonFormats.Clear();
+            polygonFormats.Add("A", "fillColor: '#00FF00', strokeColor: '#FF0000', fillOpacity: 0.10");
+            polygonFormats.Add("B", "fillColor: '#00FF01', strokeColor: '#FF0001', fillOpacity: 0.11");
+            polygonFormats.Add("C", "fillColor: '#00FF02', strokeColor: '#FF0002', fillOpacity: 0.12");
+            polygonFormats.Add("D", "fillColor: '#00FF03', strokeColor: '#FF0003', fillOpacity: 0.13");
+            polygonFormats.Add("E", "fillColor: '#00FF04', strokeColor: '#FF0004', fillOpacity: 0.14");
+            polygonFormats.Add("F", "fillColor: '#00FF05', strokeColor: '#FF0005', fillOpacity: 0.15");
+            polygonFormats.Add("G", "fillColor: '#00FF06', strokeColor: '#FF0006', fillOpacity: 0.16");
+            polygonFormats.Add("P", "fillColor: '#00FF07', strokeColor: '#FF0007', fillOpacity: 0.17");
+            polygonFormats.Add("Q", "fillColor: '#FF0000', strokeColor: '#FF0000', fillOpacity: 0.18");
+            polygonFormats.Add("R", "fillColor: '#00FF09', strokeColor: '#FF0009', fillOpacity: 0.19");
+            polygonFormats.Add("W", "fillColor: '#00FF0A', strokeColor: '#FF000A', fillOpacity: 0.20");
+            polygonFormats.Add("CTR", "fillColor: '#00FF0B', strokeColor: '#FF000B', fillOpacity: 0.21");
+            polygonFormats.Add("ATZ", "fillColor: '#00FF0C', strokeColor: '#FF000C', fillOpacity: 0.22");
+            polygonFormats.Add("GP", "fillColor: '#00FF0D', strokeColor: '#FF000D', fillOpacity: 0.23");
+            polygonFormats.Add("Danger", "fillColor: '#FFFFFF', strokeColor: '#FF000E', fillOpacity: 0.24");
+            polygonFormats.Add("T", "fillColor: '#00FF0F', strokeColor: '#FF000F', fillOpacity: 0.25");
+            polygonFormats.Add("Other", "fillColor: '#00FF0F', strokeColor: '#FF000F', fillOpacity: 0.25");
+            polygonFormats.Add("NOTAM", "fillColor: '#FF0000', strokeColor: '#FF000F', fillOpacity: 0.25");
+        }
+
+        /// <summary>
+        /// Version 1 attaches a hover info box. Version 2 stores only the name as a description,
+        /// since the v2 script defines no attachPolygonInfoBox. Other versions emit neither.
+        /// </summary>
+        public void Add_Polygon(int version, string polygonName, string classCode, double baseInFeet, double topInFeet, string startYYYYMMDD = "", string endYYYYMMDD = "")
+        {
+            _startYYYYMMDD = startYYYYMMDD;
+            _endYYYYMMDD = endYYYYMMDD;
+            if (points.Count > 0)
+            {
+                string p = "";
+                string googlePoints = "";
+                double topLatitude = points[0].Latitude;
+                double leftLongitude = points[0].Longitude;
+                double bottomLatitude = topLatitude;
+                double rightLongitude = leftLongitude;
+
+                foreach (GeoCoordinate pt in points)
+                {
+                    // The bounds compare absolute values, so "top" and "right" mean farthest from
+                    // the equator and the prime meridian. This matches the map's north and east
+                    // only when every point lies north and east of zero.
+                    if (Math.Abs(topLatitude) < Math.Abs(pt.Latitude)) { topLatitude = pt.Latitude; }
+                    if (Math.Abs(leftLongitude) > Math.Abs(pt.Longitude)) { leftLongitude = pt.Longitude; }
+                    if (Math.Abs(bottomLatitude) > Math.Abs(pt.Latitude)) { bottomLatitude = pt.Latitude; }
+                    if (Math.Abs(rightLongitude) < Math.Abs(pt.Longitude)) { rightLongitude = pt.Longitude; }
+                }
+                // Backslashes are doubled because the encoded path is placed inside a
+                // single-quoted JavaScript string.
+                googlePoints = GooglePoints.Encode(points).Replace(@"\", @"\\");
+                // Single quotes become hyphens so the name cannot close the quoted strings it is
+                // written into.
+                polygonName = polygonName.Replace("'", "-");
+                p += "// " + polygonName + "\r\n" +
+
+                    "var polygon = new google.maps.Polygon({\r\n" +
+                    "path: google.maps.geometry.encoding.decodePath('" + googlePoints + "'),\r\n" +
+                    "map: map,\r\n" +
+                    "strokeOpacity: 0.5,\r\n" +
+                    "strokeWeight: 1,\r\n" +
+                    polygonFormats[classCode] + "});\r\n" +
+                    "polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(" + bottomLatitude.ToString() + "," + rightLongitude.ToString() + "), new google.maps.LatLng(" + topLatitude.ToString() + "," + leftLongitude.ToString() + "));\r\n";
+
+                // double.ToString() follows the current culture, so a comma decimal separator
+                // would produce invalid JavaScript numbers.
+                p += "polygon.altLow = " + baseInFeet.ToString() +
+                    ";\r\npolygon.altHigh = " + topInFeet.ToString() +
+                    ";\r\npolygon.startDate = \"" + startYYYYMMDD + "\";" +
+                    "\r\npolygon.endDate = \"" + endYYYYMMDD + "\";" +
+                    "\r\npolygon.airspaceDate = \"" + airspaceDate + "\";" +
+                    "\r\n";
+
+                switch (version)
+                {
+                    case 1:
+                        p += "attachPolygonInfoBox(polygon, infoBox, '" + polygonName + "');\r\n";
+                        break;
+                    case 2:
+                        p += "polygon.description = '" + polygonName + "';\r\n";
+                        break;
+                }
+                // GP polygons are tagged as class P in the output.
+                p += "polygon.airspaceClass=\"" + (classCode == "GP" ? "P" : classCode) + "\";\r\npolygons.push(polygon);\r\n\r\n";
+                polygons.Add(p);
+            }
+            // The points are cleared even when nothing was emitted, so each polygon starts from an
+            // empty list.
+            points.Clear();
+        }
+
+        public void Add_Point(GeoCoordinate pt)
+        {
+            points.Add(new GeoCoordinate(pt.Latitude, pt.Longitude));
+        }
+
+        public void Add_Point(string lat, string lon)
+        {
+            points.Add(new GeoCoordinate(GPS.Convert_To_DD(lat, 10), GPS.Convert_To_DD(lon, 10)));
+        }
+
+        public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, int degreePerStep)
+        {
+            double z = centrePoint.GetDistanceTo(startPoint) / 1000;
+            Add_Arc(centrePoint, startPoint, endPoint, rotation, z, degreePerStep);
+        }
+
+        public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, double radiusKm, int degreePerStep)
+        {
+            if (rotation == "CIRCLE")
+            {
+                Add_Arc(centrePoint, 0, 360, "CLOCKWISE", radiusKm, degreePerStep);
+            }
+            else
+            {
+                double deg1 = GPS.RadiansToDegrees(GPS.Calc_Bearing(centrePoint, startPoint));
+                double deg2 = GPS.RadiansToDegrees(GPS.Calc_Bearing(centrePoint, endPoint));
+                // Any rotation other than CLOCKWISE, and other than CIRCLE, is treated as
+                // anticlockwise.
+                int signDegree = (rotation == "CLOCKWISE" ? 1 : -1);
+
+                Add_Point(startPoint);
+
+                // Intermediate points are added only when the gap is more than two steps, so the
+                // exact start and end points are not duplicated. The test uses the raw bearing
+                // difference without wrap-around.
+                if (Math.Abs(deg2 - deg1) > (2 * Math.Abs(degreePerStep)))
+                {
+                    Add_Arc(centrePoint, deg1 + (signDegree * degreePerStep), deg2 - (signDegree * degreePerStep), rotation, radiusKm, degreePerStep);
+                }
+
+                Add_Point(endPoint);
+            }
+        }
+
+
+        public void Add_Arc(GeoCoordinate centrePoint, double degreeStart, double degreeEnd, string rotation, double radiusKm, int degreePerStep)
+        {
+            GeoCoordinate pt = new GeoCoordinate();
+
+            degreePerStep = Math.Abs(degreePerStep);
+            double degree;
+            // The span is normalised into the rotation's direction. For example, anticlockwise
+            // from 10° to 350° gives 340, which becomes -20.
+            double totalDegree = degreeEnd - degreeStart;
+            if (rotation == "CLOCKWISE")
+            {
+                if (totalDegree < 0) { totalDegree += 360; }
+            }
+            else
+            {
+                if (totalDegree > 0) { totalDegree -= 360; }
+                degreePerStep = -degreePerStep;
+            }
+
+            // i is the number of steps, and the loop runs i+1 times to include both ends. For
+            // example, 0..360 at 10° gives 37 points. A zero step makes Convert.ToInt32 throw.
+            int i = Convert.ToInt32(Math.Abs(totalDegree / degreePerStep));
+            degree = degreeStart;
+            for (int j = 0; j <= i; j++)
+            {
+                pt = GPS.Calc_Point(centrePoint, degree, radiusKm);
+                points.Add(pt);
+                degree += degreePerStep;
+            }
+        }
+
+        public void Add_Circle(GeoCoordinate centrePoint, double radiusKm, int degreePerStep)
+        {
+            Add_Arc(centrePoint, 0, 360, "CLOCKWISE", radiusKm, degreePerStep);
+        }
+
+        /// <summary>
+        /// The version should match the one passed to Add_Polygon. v2 output calls no
+        /// attachPolygonInfoBox, and v1 output defines it. Any other version returns an empty
+        /// string.
+        /// </summary>
+        public string Generate_Javascript(int version = 2)
+        {
+            string p = "";
+            switch (version)
+            {
+                case 1:
+                    p = Generate_Javascript_v1();
+                    break;
+                case 2:
+                    p = Generate_Javascript_v2();
+                    break;
+            }
+            return p;
+        }
+        public string Generate_Javascript_v1()
+        {
+            string p = "";
+            p += "function addAirspace(map) {\r\n" +
+                "var polygons = [];\r\n" +
+                "var polygon;\r\n" +
+                "var infoBoxOptions = {\r\n" +
+                "content: 'None',\r\n" +
+                "boxStyle: {\r\n" +
+                "border: '2px solid black',\r\n" +
+                "color: '#000000',\r\n" +
+                "textAlign: 'left',\r\n" +
+                "fontSize: '9pt',\r\n" +
+                "fontWeight: 'bold',\r\n" +
+                "padding: '2px'\r\n" +
+                "},\r\n" +
+                "disableAutoPan: true,\r\n" +
+                "pixelOffset: new google.maps.Size(12, 12),\r\n" +
+                "position: new google.maps.LatLng(0, 0),\r\n" +
+                "closeBoxURL: '',\r\n" +
+                "isHidden: true,\r\n" +
+                "pane: 'floatPane',\r\n" +
+                "enableEventPropagation: true\r\n" +
+                "};\r\n" +
+
+                "var infoBox = new InfoBox(infoBoxOptions);\r\n" +
+                "infoBox.open(map);\r\n" +
+
+                "function attachPolygonInfoBox(polygon, infoBox, html) {\r\n" +
+                "polygon.infoBox = infoBox;\r\n" +
+                "polygon.infoBoxText = html;\r\n" +
+                "var boxStyle = {\r\n" +
+                "border: '2px solid black',\r\n" +
+                "background: polygon.fillColor,\r\n" +
+                "color: '#000000',\r\n" +
+                "textAlign: 'left',\r\n" +
+                "fontSize: '9pt',\r\n" +
+                "fontWeight: 'bold',\r\n" +
+                "padding: '2px'\r\n" +
+                "};\r\n" +
+                "google.maps.event.addListener(polygon, 'mouseover',\r\n" +
+                "function(e) {\r\n" +
+                "var latLng = e.latLng;\r\n" +
+                "this.setOptions({strokeOpacity: 1.0, strokeWeight: 5});\r\n" +
+                "this.infoBox.setPosition(latLng);\r\n" +
+                "this.infoBox.setContent(polygon.infoBoxText);\r\n" +
+                "this.infoBox.setOptions({boxStyle: boxStyle});\r\n" +
+                "this.infoBox.show();\r\n" +
+                "});\r\n" +
+                "google.maps.event.addListener(polygon, 'mousemove',\r\n" +
+                "function(e) {\r\n" +
+                "var latLng = e.latLng;\r\n" +
+                "this.infoBox.setPosition(latLng);\r\n" +
+                "});\r\n" +
+                "google.maps.event.addListener(polygon, 'mouseout',\r\n" +
+                "function() {\r\n" +
+                "this.setOptions({strokeOpacity: 0.5, strokeWeight: 1});\r\n" +
+                "polygon.infoBox.hide();\r\n" +
+                "});\r\n" +
+                "}\r\n" +
+                "//POLYGONS START\r\n";
+
+            for (int i = 0; i < polygons.Count; i++)
+            {
+                if (polygons[i].Length > 0)
+                {
+                    p += polygons[i] + "\r\n";
+                }
+            }
+
+            p += "//POLYGONS END\r\n" +
+                "return polygons;\r\n" +
+                "}";
+
+            return p;
+        }
+
+        public string Generate_Javascript_v2()
+        {
+            string p = "";
+
+            // The function key is built from the date and ID parsed from the file name, not from
+            // the polygon dates.
+            p += "airspace_functions['" + airspaceDate + "_AIRSPACE_" + airspaceId + "'] = function (map) {\r\n";
+            p += "var polygons = [];\r\n" +
+                "var polygon;\r\n" +
+                "//POLYGONS START\r\n";
+
+            for (int i = 0; i < polygons.Count; i++)
+            {
+                if (polygons[i].Length > 0)
+                {
+                    p += polygons[i] + "\r\n";
+                }
+            }
+
+            p += "//POLYGONS END\r\n" +
+                "return polygons;\r\n" +
+                "}";
+
+            return p;
+        }
+    }
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Device.Location;
+using System.IO;
+
+namespace KML_Tool {
+    /// <summary>
+    /// Alternative loader that builds a list of KML_Polygon objects and writes them out in altitude
+    /// layers.
+    /// </summary>
+    class OpenAir_v2 {
+        /// <summary>
+        /// Per-instance list: Load appends unknown categories to it.
+        /// </summary>
+        List<string> classNames = new List<string> { "A", "Class A", "B", "Class B", "C", "Class C", "D", "Class D",
+            "E", "Class E", "F", "Class F", "G", "Class G", "CTR", "CTR", "Q", "Danger", "P", "Prohibited", "R", "Restricted", "GP", "Glider Prohibited",
+            "W", "Wave Window", "T", "Temporary", "Z", "Class Z", "N", "NOTAM"
+        };
+        public List<KML_Polygon> polygons = new List<KML_Polygon>();
+
+        public double ConvertHeightToMetres(string oa_height) {
+            int height;
+
+            int flightLevel;
+            double heightInMetres = 0;
+
+            if (oa_height == "UNL" || oa_height == "unlimited") {
+                heightInMetres = 100000;
+            } else if (oa_height == "SFC" || oa_height == "Surface") {
+                heightInMetres = 0;
+            } else if (oa_height.IndexOf("feet") > 0) {
+                if (int.TryParse(oa_height.Substring(0, oa_height.IndexOf("feet")).Trim(), out height)) {
+                    heightInMetres = height*0.3048;
+                }
+            } else if (oa_height.StartsWith("FL")) {
+                if (int.TryParse(oa_height.Substring(2).Trim(), out flightLevel)) {
+                    heightInMetres = flightLevel * 100 * 0.3048;
+                }
+            } else if (oa_height.EndsWith("ALT")) {
+                if (int.TryParse(oa_height.Substring(0, oa_height.Length - 3).Trim(), out height)) {
+                    heightInMetres = height * 0.3048;
+                }
+            } else if (oa_height.EndsWith("MSL")) {
+                if (int.TryParse(oa_height.Substring(0, oa_height.Length - 3).Trim(), out height)) {
+                    heightInMetres = height * 0.3048;
+                }
+            } else if (oa_height.EndsWith("ft")) {
+                if (int.TryParse(oa_height.Substring(0, oa_height.Length - 2).Trim(), out height)) {
+                    heightInMetres = height * 0.3048;
+                }
+            }
+
+            // Unlike OpenAir, no exaggeration is applied; the result is plain metres.
+            return heightInMetres;
+        }
+
+        public GeoCoordinate Get_Point(string oa_point) {
+            // Strip out comments
+            int commentStart = oa_point.IndexOf("*");
+            if (commentStart >= 0) {
+                oa_point = oa_point.Substring(0, commentStart - 1).Trim();
+            }
+            // Clean up the format ready for parsing
+            oa_point = oa_point.Replace(",", " ");
+            // Identify the separate latitude and longitude components
+            int pointSeperator = oa_point.IndexOf("N");
+            if (pointSeperator == -1) {
+                pointSeperator = oa_point.IndexOf("S");
+                if (pointSeperator == -1) {
+                    pointSeperator = oa_point.IndexOf(" ") - 1;
+                }
+            }
+            // Return the (latitude, longitude) representation
+            return new GeoCoordinate(GPS.Convert_To_DD(oa_point.Substring(0, pointSeperator + 1).Trim(), 10), GPS.Convert_To_DD(oa_point.Substring(pointSeperator + 1).Trim(), 10));
+        }
+
+        public void Load(string file) {
+            string[] lines = File.ReadAllLines(file);
+            KML_Polygon p = new KML_Polygon();
+            int iFinish, nFinish;
+            string classCode = "";
+            string rotation = "";
+            // Stays null until the first V X= line, then carries over between blocks.
+            GeoCoordinate centrePoint = null;
+
+            foreach (string my_t in File.ReadAllLines(file)) {
+                //Loop though each line and take approriate action.
+                if (my_t.StartsWith("AC ")) {
+                    // Blocks with no points are dropped.
+                    if (p.points.Count > 0) {
+                        polygons.Add(p);
+                    }
+                    //New airspace plot-area definition
+                    p = new KML_Polygon();
+                    rotation = "CLOCKWISE";
+                    classCode = my_t.Substring(3).Trim();
+                    int t2 = classNames.IndexOf(classCode);
+                    if (t2 < 0) {
+                        // Unknown codes get a "*"-prefixed category but a style without the star.
+                        p.category = "*Class " + classCode;
+                        p.style = "Class " + classCode;
+                        t2 = classNames.Count;
+                        classNames.Add(p.category);
+                    } else {
+                        
+                        p.category = classNames[t2 + 1];
+                        p.style = p.category;
+                    }
+                } else if (my_t.StartsWith("AH ")) {
+                    // Top of airspace
+                    p.topDescription = my_t.Substring(3).Trim();
+                    p.top = ConvertHeightToMetres(p.topDescription);
+                } else if (my_t.StartsWith("AL ")) {
+                    // Base of airspace
+                    p.bottomDescription = my_t.Substring(3).Trim();
+                    p.bottom = ConvertHeightToMetres(p.bottomDescription);
+                } else if (my_t.StartsWith("AN ")) {
+                    // Airspace text title
+                    p.title = my_t.Substring(3).Trim();
+                } else if (my_t.StartsWith("DA ")) {
+                    // Points are arcs defined by latitude,longitude,length and two bearings
+                    iFinish = my_t.IndexOf(",");
+                    // Radius in metres here (nautical miles × 1852), where OpenAir passes
+                    // kilometres, e.g. 2.5 gives 4630.
+                    double arcLength = Convert.ToDouble(my_t.Substring(3, iFinish - 3).Trim()) * 1852;
+                    nFinish = my_t.IndexOf(",", iFinish + 1);
+                    int arcRadius = Convert.ToInt32(my_t.Substring(iFinish + 1, nFinish - iFinish - 1));
+                    int theta = Convert.ToInt32(my_t.Substring(nFinish + 1));
+                    p.points.AddRange(KML_Utility.Arc(centrePoint, arcRadius, theta, rotation, 10, arcLength));
+                } else if (my_t.StartsWith("DB ")) {
+                    // Points defined by two sets of latitude,longitude
+                    iFinish = my_t.IndexOf(",");
+                    GeoCoordinate p1 = Get_Point(my_t.Substring(3, iFinish - 3).Trim());
+                    GeoCoordinate p2 = Get_Point(my_t.Substring(iFinish + 1).Trim());
+                    // The first point may not contain a comma, as the line is split at the first
+                    // comma.
+                    p.points.AddRange(KML_Utility.Arc(centrePoint, p1, p2, rotation, 10));
+                } else if (my_t.StartsWith("DC ")) {
+                    // Points are defined by width of arc around a circle
+                    double arcLength = 1852 * Convert.ToDouble(my_t.Substring(3).Trim());
+                    p.points.AddRange(KML_Utility.Circle(centrePoint, 10, arcLength));
+                } else if (my_t.StartsWith("DP ")) {
+                    // Points defined by a latitude,longitude pair
+                    GeoCoordinate prevP = Get_Point(my_t.Substring(3).Trim());
+                    p.points.Add(prevP);
+                } else if (my_t.StartsWith("V D=")) {
+                    // Determines whether rotation of arcs and circles is CLOCKWISE or ANTI-CLOCKWISE
+                    if (my_t.Substring(4).Trim() == "+") {
+                        rotation = "CLOCKWISE";
+                    } else {
+                        rotation = "ANTI-CLOCKWISE";
+                    }
+                } else if (my_t.ToUpper().StartsWith("V X=")) {
+                    // Provides the (latitude,longitude) centre point of an arc or circle
+                    centrePoint = Get_Point(my_t.Substring(4).Trim());
+                }
+            }// end of line loop
+
+            // The last block has no following AC, so it is added here.
+            if (p.points.Count > 0) {
+                polygons.Add(p);
+            }
+        }
+
+        public void Write_KML_To_File(StreamWriter sw, bool writeHeader = true) {
+            // CalcLayers picks the layers for each polygon and CalcPolygon shapes its copy for
+            // each layer.
+            KML_Utility.Write_KML_To_File(polygons, sw, CalcLayers, CalcPolygon, writeHeader);
+        }
+
+        /// <summary>
+        /// Lists every band whose limit is at or above the polygon's base, plus "All", e.g. base
+        /// 1500 m gives Below 2000m, Below 3000m and All. Names must match the cases in
+        /// CalcPolygon.
+        /// </summary>
+        public List<string> CalcLayers(KML_Polygon p) {
+            List<string> layers = new List<string>();
+
+            if(p.bottom <= 1000) {
+                layers.Add("Below 1000m");
+            }
+            if(p.bottom <= 2000) {
+                layers.Add("Below 2000m");
+            }
+            if(p.bottom <= 3000) {
+                layers.Add("Below 3000m");
+            }
+            layers.Add("All");
+
+            return layers;
+        }
+
+        /// <summary>
+        /// Returns null when the polygon does not belong in the layer, otherwise a copy with its
+        /// top cut to the band limit, e.g. 500–2500 m in Below 2000m becomes 500–2000 m. The copy
+        /// shares the points list, so only scalar fields may change.
+        /// </summary>
+        public KML_Polygon CalcPolygon(KML_Polygon p, string layer) {
+            KML_Polygon pString;
+
+            switch(layer) {
+                case "Below 1000m":
+                    if(p.bottom > 1000) {
+                        return null;
+                    }
+                    pString = new KML_Polygon(p);
+                    if(pString.top > 1000) {
+                        pString.top = 1000;
+                    }
+                    break;
+                case "Below 2000m":
+                    if(p.bottom > 2000) {
+                        return null;
+                    }
+                    pString = new KML_Polygon(p);
+                    if(pString.top > 2000) {
+                        pString.top = 2000;
+                    }
+                    break;
+                case "Below 3000m":
+                    if(p.bottom > 3000) {
+                        return null;
+                    }
+                    pString = new KML_Polygon(p);
+                    if(pString.top > 3000) {
+                        pString.top = 3000;
+                    }
+                    break;
+                case "All":
+                    pString = new KML_Polygon(p);
+                    break;
+                // Unknown layer names give null.
+                default:
+                    return null;
+            }
+
+            return pString;
+        }
+    }
+}
