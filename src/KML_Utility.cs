@@ -600,6 +600,9 @@ namespace KML_Tool
 
             string layerNames = "";
 
+            if (writeHeader)
+                sw.Write(KML_Header());
+
             // Add shown wrapper folder
 
             sw.Write("<Folder>\r\n<name>Layers</name><open>1</open>\r\n");
@@ -655,6 +658,10 @@ namespace KML_Tool
             // Close wrapper folder
 
             sw.Write("</Folder>\r\n");
+
+            // The view looks at the first point written, as IGC's footer does.
+            if (writeHeader)
+                sw.Write(KML_Footer(polygons.Find(p => p.points.Count > 0)?.points[0]));
         }
 
         public static string KML_Header(GeoCoordinate viewPoint = null)
