@@ -55,25 +55,25 @@ namespace KML_Tool
             if (pos1 == -1)
             {
                 // is it possibly in the wrong order, e.g. dd mm.ss
-                if ((pref == "N" && strCoord.Length == 7) || (pref == "S" && strCoord.Length == 8))
+                if ((pref == "N" && strCoord.Length == 7) || (pref == "S" && strCoord.Length == 7))
                 {
                     // dd mm.ss
                     strCoord = strCoord.Substring(0, 3) + " " + strCoord.Substring(3, 2) + " " + strCoord.Substring(5);
                     pos1 = 3;
                 }
-                else if ((pref == "N" && strCoord.Length == 8) || (pref == "S" && strCoord.Length == 9))
+                else if ((pref == "N" && strCoord.Length == 8) || (pref == "S" && strCoord.Length == 8))
                 {
                     // dd mm.ss.s
                     strCoord = strCoord.Substring(0, 3) + " " + strCoord.Substring(3, 2) + "." + strCoord.Substring(5);
                     pos1 = 3;
                 }
-                else if ((pref == "E" && strCoord.Length == 7) || (pref == "W" && strCoord.Length == 8))
+                else if ((pref == "E" && strCoord.Length == 8) || (pref == "W" && strCoord.Length == 8))
                 {
                     // ddd dd.ss
                     strCoord = strCoord.Substring(0, 4) + " " + strCoord.Substring(4, 2) + " " + strCoord.Substring(6);
                     pos1 = 4;
                 }
-                else if ((pref == "E" && strCoord.Length == 8) || (pref == "W" && strCoord.Length == 9))
+                else if ((pref == "E" && strCoord.Length == 9) || (pref == "W" && strCoord.Length == 9))
                 {
                     // ddd dd.ss.s
                     strCoord = strCoord.Substring(0, 4) + " " + strCoord.Substring(4, 2) + "." + strCoord.Substring(6);

@@ -12,6 +12,8 @@ namespace KML_Tool.Tests {
         [InlineData("00006198W", -6.198 / 60)]
         [InlineData("N512400", 51.4)]
         [InlineData("W0023800", -(2 + 38 / 60.0))]
+        [InlineData("3352500S", -(33 + 52.5 / 60))]
+        [InlineData("E0023830", 2 + 38 / 60.0 + 30 / 3600.0)]
         [InlineData("52:10:30 N", 52.175)]
         [InlineData("S33 52.5", -(33 + 52.5 / 60))]
         [InlineData("N52 10 305", 52 + 10 / 60.0 + 30.5 / 3600)]
