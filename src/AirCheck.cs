@@ -65,13 +65,12 @@ namespace KML_Tool
 
                 foreach (GeoCoordinate pt in points)
                 {
-                    // The bounds compare absolute values, so "top" and "right" mean farthest from
-                    // the equator and the prime meridian. This matches the map's north and east
-                    // only when every point lies north and east of zero.
-                    if (Math.Abs(topLatitude) < Math.Abs(pt.Latitude)) { topLatitude = pt.Latitude; }
-                    if (Math.Abs(leftLongitude) > Math.Abs(pt.Longitude)) { leftLongitude = pt.Longitude; }
-                    if (Math.Abs(bottomLatitude) > Math.Abs(pt.Latitude)) { bottomLatitude = pt.Latitude; }
-                    if (Math.Abs(rightLongitude) < Math.Abs(pt.Longitude)) { rightLongitude = pt.Longitude; }
+                    // The bounds are the northern, southern, western and eastern extremes, so the
+                    // south-west corner is bottom-left and the north-east corner top-right.
+                    if (topLatitude < pt.Latitude) { topLatitude = pt.Latitude; }
+                    if (leftLongitude > pt.Longitude) { leftLongitude = pt.Longitude; }
+                    if (bottomLatitude > pt.Latitude) { bottomLatitude = pt.Latitude; }
+                    if (rightLongitude < pt.Longitude) { rightLongitude = pt.Longitude; }
                 }
                 // Backslashes are doubled because the encoded path is placed inside a
                 // single-quoted JavaScript string.
@@ -87,7 +86,7 @@ namespace KML_Tool
                     "strokeOpacity: 0.5,\r\n" +
                     "strokeWeight: 1,\r\n" +
                     polygonFormats[classCode] + "});\r\n" +
-                    "polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(" + bottomLatitude.ToString() + "," + rightLongitude.ToString() + "), new google.maps.LatLng(" + topLatitude.ToString() + "," + leftLongitude.ToString() + "));\r\n";
+                    "polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(" + bottomLatitude.ToString() + "," + leftLongitude.ToString() + "), new google.maps.LatLng(" + topLatitude.ToString() + "," + rightLongitude.ToString() + "));\r\n";
 
                 // double.ToString() follows the current culture, so a comma decimal separator
                 // would produce invalid JavaScript numbers.
