@@ -286,7 +286,8 @@ namespace KML_Tool
 
         public static double Bearing(GeoCoordinate p1, GeoCoordinate p2)
         {
-            return Bearing(p1.Latitude, p1.Longitude, p2.Latitude, p2.Longitude);
+            // GeoCoordinates hold degrees, and the overload below works in radians.
+            return Bearing(ToRadian(p1.Latitude), ToRadian(p1.Longitude), ToRadian(p2.Latitude), ToRadian(p2.Longitude));
         }
         public static double CalcDistance(double lat1, double lng1, double lat2, double lng2, double radius)
         {
