@@ -36,9 +36,11 @@ namespace KML_Tool
             {
                 if (igc_lines[i].StartsWith("HFDTE"))
                 {
-                    igcDate = new DateTime(2000 + int.Parse(igc_lines[i].Substring(9, 2)),
-                        int.Parse(igc_lines[i].Substring(7, 2)),
-                        int.Parse(igc_lines[i].Substring(5, 2)));
+                    // The newer form puts a label and a colon before the digits: HFDTEDATE:DDMMYY.
+                    int dateStart = Math.Max(5, igc_lines[i].IndexOf(':') + 1);
+                    igcDate = new DateTime(2000 + int.Parse(igc_lines[i].Substring(dateStart + 4, 2)),
+                        int.Parse(igc_lines[i].Substring(dateStart + 2, 2)),
+                        int.Parse(igc_lines[i].Substring(dateStart, 2)));
                 }
                 else if (igc_lines[i].StartsWith("H") && igc_lines[i].ToUpper().Contains("PILOT:"))
                 {
@@ -74,9 +76,11 @@ namespace KML_Tool
             {
                 if (igc_lines[i].StartsWith("HFDTE"))
                 {
-                    igcDate = new DateTime(2000 + int.Parse(igc_lines[i].Substring(9, 2)),
-                        int.Parse(igc_lines[i].Substring(7, 2)),
-                        int.Parse(igc_lines[i].Substring(5, 2)));
+                    // The newer form puts a label and a colon before the digits: HFDTEDATE:DDMMYY.
+                    int dateStart = Math.Max(5, igc_lines[i].IndexOf(':') + 1);
+                    igcDate = new DateTime(2000 + int.Parse(igc_lines[i].Substring(dateStart + 4, 2)),
+                        int.Parse(igc_lines[i].Substring(dateStart + 2, 2)),
+                        int.Parse(igc_lines[i].Substring(dateStart, 2)));
                 }
                 else if (igc_lines[i].StartsWith("H") && igc_lines[i].Contains("PILOT"))
                 {

@@ -43,11 +43,12 @@ namespace KML_Tool
             {
                 if (igc_lines[i].StartsWith("HFDTE"))
                 {
-                    // HFDTE carries DDMMYY. Day is at offset 5, month at 7 and year at 9, and the
-                    // year is taken as 2000 + YY. A malformed line throws.
-                    igcDate = new DateTime(2000 + int.Parse(igc_lines[i].Substring(9, 2)),
-                        int.Parse(igc_lines[i].Substring(7, 2)),
-                        int.Parse(igc_lines[i].Substring(5, 2)));
+                    // HFDTE carries DDMMYY, straight after HFDTE or, in the newer HFDTEDATE: form,
+                    // after the colon. The year is taken as 2000 + YY. A malformed line throws.
+                    int dateStart = Math.Max(5, igc_lines[i].IndexOf(':') + 1);
+                    igcDate = new DateTime(2000 + int.Parse(igc_lines[i].Substring(dateStart + 4, 2)),
+                        int.Parse(igc_lines[i].Substring(dateStart + 2, 2)),
+                        int.Parse(igc_lines[i].Substring(dateStart, 2)));
                 }
                 else if (igc_lines[i].StartsWith("H") && igc_lines[i].Contains("PILOT"))
                 {
