@@ -42,7 +42,7 @@ namespace KML_Tool
                         int.Parse(igc_lines[i].Substring(dateStart + 2, 2)),
                         int.Parse(igc_lines[i].Substring(dateStart, 2)));
                 }
-                else if (igc_lines[i].StartsWith("H") && igc_lines[i].ToUpper().Contains("PILOT:"))
+                else if (igc_lines[i].StartsWith("H") && (igc_lines[i].ToUpper().Contains("PILOT:") || igc_lines[i].ToUpper().Contains("PILOTINCHARGE:")))
                 {
                     int pos1 = igc_lines[i].IndexOf(":");
                     pilotName = igc_lines[i].Substring(pos1 + 1, igc_lines[i].Length - pos1 - 1).Trim();
