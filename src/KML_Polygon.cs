@@ -49,6 +49,8 @@ namespace KML_Tool {
             this.top = pCopy.top;
             this.altitudeMode = pCopy.altitudeMode;
             this.title = pCopy.title;
+            this.height = pCopy.height;
+            this.angle = pCopy.angle;
             this.bottomDescription = pCopy.bottomDescription;
             this.topDescription = pCopy.topDescription;
         }
