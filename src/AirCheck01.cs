@@ -132,9 +132,9 @@ namespace KML_Tool
 
                 // Intermediate points are added only when the gap is more than two steps. For
                 // example, 10° to 30° with a 5° step gives 15°..25°, so the exact start and end
-                // points are not duplicated. The test uses the raw bearing difference without
-                // wrap-around.
-                if (Math.Abs(deg2 - deg1) > (2 * Math.Abs(degreePerStep)))
+                // points are not duplicated. The gap is measured in the direction of rotation, so
+                // a reflex arc goes the long way round.
+                if ((signDegree * (deg2 - deg1) + 360) % 360 > (2 * Math.Abs(degreePerStep)))
                 {
                     Add_Arc(centrePoint, deg1 + (signDegree * degreePerStep), deg2 - (signDegree * degreePerStep), rotation, radiusKm, degreePerStep);
                 }

@@ -304,10 +304,10 @@ namespace KML_Tool
             // Any rotation other than "CLOCKWISE" is treated as anticlockwise.
             int dir = rotation == "CLOCKWISE" ? 1 : -1;
                 Add_Point(startPoint);
-                // When the bearings are no more than two steps apart, only the two endpoints are
-                // added. For example, with a 10-degree step, bearings 5 and 20 give just the two
-                // endpoints.
-                if (Math.Abs(degreeEnd - degreeStart) > 2 * Math.Abs(degreePerStep))
+                // When the arc, measured in its direction of rotation, spans no more than two
+                // steps, only the two endpoints are added. For example, clockwise with a 10-degree
+                // step, bearings 5 and 20 give just the two endpoints, while 20 to 5 goes round.
+                if ((dir * (degreeEnd - degreeStart) + 360) % 360 > 2 * Math.Abs(degreePerStep))
                 {
                     Add_Arc(centrePoint, degreeStart + dir * degreePerStep, degreeEnd - dir * degreePerStep, rotation, radiusKm, degreePerStep);
                 }

@@ -150,9 +150,10 @@ namespace KML_Tool
 
                 points.Add(Point(startPoint));
 
-                // Add the middle parts - regardless of obtuse or reflex arc
+                // Add the middle parts - regardless of obtuse or reflex arc, as the span is
+                // measured in the direction of rotation
 
-                if (Math.Abs(endAngle - startAngle) > (2 * Math.Abs(degreePerStep)))
+                if ((rotationSign * (endAngle - startAngle) + 360) % 360 > (2 * Math.Abs(degreePerStep)))
                     points.AddRange(Arc(centrePoint, startAngle + (rotationSign * degreePerStep), endAngle - (rotationSign * degreePerStep), rotation, degreePerStep, radius));
 
                 // Add the end
@@ -160,8 +161,8 @@ namespace KML_Tool
                 points.Add(Point(endPoint));
             }
             // Start bearing 30, end 90, clockwise, 10° steps: the inner call covers 40 to 80,
-            // giving 5 points, plus start and end for 7. When the bearings differ by no more than
-            // two steps, only the start and end points are returned.
+            // giving 5 points, plus start and end for 7. When the arc spans no more than two steps
+            // in its direction, only the start and end points are returned.
             return points;
         }
 
