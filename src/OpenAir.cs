@@ -304,6 +304,8 @@ namespace KML_Tool {
             AirCheck air = new AirCheck(airspaceFilename);
             int iFinish;
             double arcLength;
+            // No block has been read yet in this run, whatever an earlier run left behind.
+            classCode = "";
 
             //Loop though each line and take approriate action.
             for(int i = 0; i < oa_lines.Length; i++) {
