@@ -160,7 +160,8 @@ namespace KML_Tool {
                     heightInMetres = height * 0.3048;
                 }
             } else if(oa_height.EndsWith("MSL")) {
-                if(int.TryParse(oa_height.Substring(0, oa_height.Length - 3).Trim(), out height)) {
+                // A feet unit or the A of AMSL may stand before MSL, as in 3500ft AMSL.
+                if(int.TryParse(oa_height.Substring(0, oa_height.Length - 3).TrimEnd(' ', 'A', 'F', 'T', 'f', 't').Trim(), out height)) {
                     heightInMetres = height * 0.3048;
                 }
             } else if(oa_height.EndsWith("ft")) {
