@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Device.Location;
+using System.Globalization;
 
 namespace KML_Tool
 {
@@ -27,7 +28,7 @@ namespace KML_Tool
         {
             double dbl;
             // first assume it is already in decimal degrees
-            if (Double.TryParse(strCoord, out dbl)) return (dbl);
+            if (Double.TryParse(strCoord, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dbl)) return (dbl);
             // no, it is stored as degree minutes seconds with possible direction added
 
             // check if the direction letter is placed before the coordinates and therefor
@@ -91,7 +92,7 @@ namespace KML_Tool
             // only 2 bits
             if (pos2 == -1)
             {
-                if (Double.TryParse(strCoord.Substring(pos1 + 1).Trim(), out dbl))
+                if (Double.TryParse(strCoord.Substring(pos1 + 1).Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dbl))
                 {
                     dbl = deg + dbl / 60;
                 }
@@ -106,7 +107,7 @@ namespace KML_Tool
                 int minutes;
                 Int32.TryParse(strCoord.Substring(pos1 + 1, pos2 - pos1).Trim(), out minutes);
                 double sec;
-                double.TryParse(strCoord.Substring(pos2 + 1).Trim(), out sec);
+                double.TryParse(strCoord.Substring(pos2 + 1).Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out sec);
                 // A seconds value above 99 is taken to have a missing decimal point, so 305
                 // becomes 30.5.
                 if (sec > 99)

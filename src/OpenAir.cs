@@ -2,6 +2,7 @@ using System;
 using System.Device.Location;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace KML_Tool {
     /// <summary>
@@ -250,7 +251,7 @@ namespace KML_Tool {
                 } else if(oa_lines[i].StartsWith("DA ")) {
                     // Points are arcs defined by latitude,longitude,length and two bearings
                     iFinish = oa_lines[i].IndexOf(",");
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, iFinish - 3).Trim());
+                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, iFinish - 3).Trim(), CultureInfo.InvariantCulture);
                     int nFinish = oa_lines[i].IndexOf(",", iFinish + 1);
                     // The second and third fields must be whole numbers; Convert.ToInt32 throws on
                     // a decimal point.
@@ -268,7 +269,7 @@ namespace KML_Tool {
                     kml.Add_Arc(centrePoint, p1, p2, oa_rotation, 10);
                 } else if(oa_lines[i].StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim());
+                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
                     // DC gives a radius in nautical miles, converted to kilometres as for DA.
                     kml.Add_Circle(centrePoint, arcLength, 10);
                 } else if(oa_lines[i].StartsWith("DP ")) {
@@ -357,7 +358,7 @@ namespace KML_Tool {
                     // Points are arcs defined by latitude,longitude,length and two bearings
                     iFinish = oa_lines[i].IndexOf(",");
                     // Nautical miles to kilometres, as in Generate_KML.
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, iFinish - 3).Trim());
+                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, iFinish - 3).Trim(), CultureInfo.InvariantCulture);
                     int nFinish = oa_lines[i].IndexOf(",", iFinish + 1);
                     int arcRadius = Convert.ToInt32(oa_lines[i].Substring(iFinish + 1, nFinish - iFinish - 1));
                     int theta = Convert.ToInt32(oa_lines[i].Substring(nFinish + 1));
@@ -371,7 +372,7 @@ namespace KML_Tool {
                     air.Add_Arc(centrePoint, p1, p2, oa_rotation, 10);
                 } else if(oa_lines[i].StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim());
+                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
                     air.Add_Circle(centrePoint, arcLength, 10);
                 } else if(oa_lines[i].StartsWith("DP ")) {
                     // Points defined by a latitude,longitude pair

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Device.Location;
 using System.IO;
+using System.Globalization;
 
 namespace KML_Tool {
     /// <summary>
@@ -123,7 +124,7 @@ namespace KML_Tool {
                     iFinish = my_t.IndexOf(",");
                     // Radius in metres here (nautical miles × 1852), where OpenAir passes
                     // kilometres, e.g. 2.5 gives 4630.
-                    double arcLength = Convert.ToDouble(my_t.Substring(3, iFinish - 3).Trim()) * 1852;
+                    double arcLength = Convert.ToDouble(my_t.Substring(3, iFinish - 3).Trim(), CultureInfo.InvariantCulture) * 1852;
                     nFinish = my_t.IndexOf(",", iFinish + 1);
                     int arcRadius = Convert.ToInt32(my_t.Substring(iFinish + 1, nFinish - iFinish - 1));
                     int theta = Convert.ToInt32(my_t.Substring(nFinish + 1));
@@ -138,7 +139,7 @@ namespace KML_Tool {
                     p.points.AddRange(KML_Utility.Arc(centrePoint, p1, p2, rotation, 10));
                 } else if (my_t.StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    double arcLength = 1852 * Convert.ToDouble(my_t.Substring(3).Trim());
+                    double arcLength = 1852 * Convert.ToDouble(my_t.Substring(3).Trim(), CultureInfo.InvariantCulture);
                     p.points.AddRange(KML_Utility.Circle(centrePoint, 10, arcLength));
                 } else if (my_t.StartsWith("DP ")) {
                     // Points defined by a latitude,longitude pair

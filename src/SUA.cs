@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using System.Device.Location;
+using System.Globalization;
 
 namespace KML_Tool
 {
@@ -113,7 +114,7 @@ namespace KML_Tool
                 p = sua_arc.IndexOf("RADIUS");
                 p2 = sua_arc.IndexOf(" ", p + 1);
                 str_Radius_Miles = sua_arc.Substring(p + 7, p2 - p - 7);
-                sua_radius = Convert.ToDouble(str_Radius_Miles);
+                sua_radius = Convert.ToDouble(str_Radius_Miles, CultureInfo.InvariantCulture);
                 sua_radius = 1.852 * sua_radius;     // change from nautical miles to km
 
                 p = sua_arc.IndexOf("CENTRE");
