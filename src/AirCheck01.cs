@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Device.Location;
+using System.Globalization;
 
 namespace KML_Tool
 {
@@ -76,12 +77,12 @@ namespace KML_Tool
                     "strokeOpacity: 0.5,\r\n" +
                     "strokeWeight: 1,\r\n" +
                     polygonFormats[classCode] + "});\r\n" +
-                    "polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(" + bottomLatitude.ToString() + "," + leftLongitude.ToString() + "), new google.maps.LatLng(" + topLatitude.ToString() + "," + rightLongitude.ToString() + "));\r\n";
+                    "polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(" + bottomLatitude.ToString(CultureInfo.InvariantCulture) + "," + leftLongitude.ToString(CultureInfo.InvariantCulture) + "), new google.maps.LatLng(" + topLatitude.ToString(CultureInfo.InvariantCulture) + "," + rightLongitude.ToString(CultureInfo.InvariantCulture) + "));\r\n";
 
-                // double.ToString() follows the current culture, so a comma decimal separator
-                // would produce invalid JavaScript numbers.
-                p += "polygon.altLow = " + baseInFeet.ToString() +
-                    ";\r\npolygon.altHigh = " + topInFeet.ToString() +
+                // Numbers are written with a decimal point whatever the culture, as JavaScript
+                // needs.
+                p += "polygon.altLow = " + baseInFeet.ToString(CultureInfo.InvariantCulture) +
+                    ";\r\npolygon.altHigh = " + topInFeet.ToString(CultureInfo.InvariantCulture) +
                     ";\r\npolygon.startDate = \"" + startYYYYMMDD + "\";" +
                     "\r\npolygon.endDate = \"" + endYYYYMMDD + "\";" +
                     "\r\n";

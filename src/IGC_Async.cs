@@ -4,6 +4,7 @@ using System.Device.Location;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using System.Globalization;
 
 namespace KML_Tool
 {
@@ -110,7 +111,7 @@ namespace KML_Tool
 
             //Start point
             strBld.AppendLine("<Point>");
-            strBld.AppendLine(string.Format("<coordinates>{0},{1},{2}</coordinates>",
+            strBld.AppendLine(string.Format(CultureInfo.InvariantCulture, "<coordinates>{0},{1},{2}</coordinates>",
                 brecs[0].Longitude,
                 brecs[0].Latitude,
                 brecs[0].Altitude));
@@ -118,7 +119,7 @@ namespace KML_Tool
 
             // End point
             strBld.AppendLine("<Point>");
-            strBld.AppendLine(string.Format("<coordinates>{0},{1},{2}</coordinates>",
+            strBld.AppendLine(string.Format(CultureInfo.InvariantCulture, "<coordinates>{0},{1},{2}</coordinates>",
                 brecs[brecs.Count - 1].Longitude,
                 brecs[brecs.Count - 1].Latitude,
                 brecs[brecs.Count - 1].Altitude));
@@ -136,7 +137,7 @@ namespace KML_Tool
                 // the line to the ground.
                 if (gc.Altitude != 0 || Math.Abs(alt - gc.Altitude) < 100)
                     alt = gc.Altitude;
-                strBld.Append(string.Format("{0},{1},{2} ",
+                strBld.Append(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2} ",
                     gc.Longitude,
                     gc.Latitude,
                     (int)alt));

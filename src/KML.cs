@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Device.Location;
+using System.Globalization;
 
 namespace KML_Tool
 {
@@ -138,7 +139,7 @@ namespace KML_Tool
                 {
                     kmlPlacemark += "<drawOrder>1</drawOrder>\r\n" +
                                 "<MultiGeometry>\r\n" + // Always nested in a multigeometry tag
-                                "<Point>\r\n<coordinates>" + labelPoint.Longitude + "," + labelPoint.Latitude + "</coordinates>\r\n</Point>\r\n";
+                                "<Point>\r\n<coordinates>" + labelPoint.Longitude.ToString(CultureInfo.InvariantCulture) + "," + labelPoint.Latitude.ToString(CultureInfo.InvariantCulture) + "</coordinates>\r\n</Point>\r\n";
                 }
                 // An area based at ground level is drawn as its top face alone, with extrude on.
                 // The viewer then drops the walls from the top face to the ground, so no separate
@@ -171,11 +172,11 @@ namespace KML_Tool
         /// </summary>
         public string Add_Points(double heightInMetres)
         {
-            string height = Convert.ToString(heightInMetres);
+            string height = Convert.ToString(heightInMetres, CultureInfo.InvariantCulture);
             string kmlPoints = "";
             for (int i = 0; i < points.Count-1; i++)
             {
-                kmlPoints += "<Point><coordinates>" + points[i].Longitude + "," + points[i].Latitude + "," + height + "</coordinates></Point>\r\n";
+                kmlPoints += "<Point><coordinates>" + points[i].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[i].Latitude.ToString(CultureInfo.InvariantCulture) + "," + height + "</coordinates></Point>\r\n";
             }
             return kmlPoints;
         }
@@ -187,15 +188,15 @@ namespace KML_Tool
         public string Add_Polygon(string face, bool extrude, double baseInMetres, double topInMetres)
         {
             string coords = "";
-            string baseInMetreString = Convert.ToString(baseInMetres);
-            string topInMetreString = Convert.ToString(topInMetres);
+            string baseInMetreString = Convert.ToString(baseInMetres, CultureInfo.InvariantCulture);
+            string topInMetreString = Convert.ToString(topInMetres, CultureInfo.InvariantCulture);
             string kmlPolygon = "";
             
                 if (face == "base") // BASE
                 {
                     for (int j = 0; j < points.Count; j++)
                     {
-                        coords += points[j].Longitude + "," + points[j].Latitude + "," + baseInMetreString + " ";
+                        coords += points[j].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j].Latitude.ToString(CultureInfo.InvariantCulture) + "," + baseInMetreString + " ";
                     }
                     // CompareTo("") > 0 holds exactly when coords is not empty. The polygon is
                     // therefore skipped when there are no points.
@@ -208,7 +209,7 @@ namespace KML_Tool
             {
                 for (int j = 0; j < points.Count; j++)
                 {
-                    coords += points[j].Longitude + "," + points[j].Latitude + "," + topInMetreString + " ";
+                    coords += points[j].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j].Latitude.ToString(CultureInfo.InvariantCulture) + "," + topInMetreString + " ";
                 }
                 if (coords.CompareTo("")>0)
                 {
@@ -222,11 +223,11 @@ namespace KML_Tool
                 // start, which closes the ring.
                 for (int j = 0; j < points.Count-1; j++)
                 {
-                    coords = points[j].Longitude + "," + points[j].Latitude + "," + baseInMetreString + " " +
-                             points[j].Longitude + "," + points[j].Latitude + "," + topInMetreString + " " +
-                             points[j + 1].Longitude + "," + points[j + 1].Latitude + "," + topInMetreString + " " +
-                             points[j + 1].Longitude + "," + points[j + 1].Latitude + "," + baseInMetreString + " " +
-                             points[j].Longitude + "," + points[j].Latitude + "," + baseInMetreString + " ";
+                    coords = points[j].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j].Latitude.ToString(CultureInfo.InvariantCulture) + "," + baseInMetreString + " " +
+                             points[j].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j].Latitude.ToString(CultureInfo.InvariantCulture) + "," + topInMetreString + " " +
+                             points[j + 1].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j + 1].Latitude.ToString(CultureInfo.InvariantCulture) + "," + topInMetreString + " " +
+                             points[j + 1].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j + 1].Latitude.ToString(CultureInfo.InvariantCulture) + "," + baseInMetreString + " " +
+                             points[j].Longitude.ToString(CultureInfo.InvariantCulture) + "," + points[j].Latitude.ToString(CultureInfo.InvariantCulture) + "," + baseInMetreString + " ";
                     if (coords.CompareTo("") > 0)
                     {
                         kmlPolygon += Polygon_KML(coords, extrude);
@@ -387,7 +388,7 @@ namespace KML_Tool
                                "<kml xmlns='http://earth.google.com/kml/2.0'>\r\n" +
                                "<Document>\r\n" +
                                "<open>1</open>\r\n" +
-                               "<LookAt><longitude>" + observationPoint.Longitude + "</longitude><latitude>" + observationPoint.Latitude + "</latitude><altitude>0</altitude><heading>0.0</heading><tilt>6.0</tilt><range>1000000.0</range><altitudeMode>absolute</altitudeMode></LookAt>" +
+                               "<LookAt><longitude>" + observationPoint.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude><latitude>" + observationPoint.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude><altitude>0</altitude><heading>0.0</heading><tilt>6.0</tilt><range>1000000.0</range><altitudeMode>absolute</altitudeMode></LookAt>" +
                                "<Style><ListStyle><listItemType>radioFolder</listItemType><bgColor>00ffffff</bgColor><maxSnippetLines>2</maxSnippetLines></ListStyle></Style>\r\n" +
                                "<Style id='hideBlue1'><IconStyle><scale>0.0</scale></IconStyle><LabelStyle><scale>0.0</scale><color>8fffffff</color><colorMode>normal</colorMode></LabelStyle><LineStyle><color>8fff0000</color><width>1</width></LineStyle><PolyStyle><color>8fff0000</color></PolyStyle></Style>\r\n" +
                                "<Style id='showBlue1'><IconStyle><scale>0.0</scale></IconStyle><LabelStyle><scale>1.0</scale><color>8fffffff</color><colorMode>normal</colorMode></LabelStyle><LineStyle><color>8fff0000</color><width>1</width></LineStyle><PolyStyle><color>dfffffff</color></PolyStyle></Style>\r\n" +
@@ -487,8 +488,8 @@ namespace KML_Tool
                                "<Document>\r\n" +
                                "<open>1</open>\r\n" +
                                "<LookAt>\r\n" +
-                               "<longitude>" + viewPoint.Longitude + "</longitude>\r\n" +
-                               "<latitude>" + viewPoint.Latitude + "</latitude>\r\n" +
+                               "<longitude>" + viewPoint.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude>\r\n" +
+                               "<latitude>" + viewPoint.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude>\r\n" +
                                "<altitude>0</altitude>\r\n" +
                                "<heading>0.0</heading>\r\n" +
                                "<tilt>6.0</tilt>\r\n" +
@@ -592,7 +593,7 @@ namespace KML_Tool
                                     GeoCoordinate pt2 = pts[i];
                                     // The altitude is cast to int, which truncates toward zero.
                                     // For example, 123.9 m becomes 123.
-                                    kml += pt2.Longitude.ToString() + "," + pt2.Latitude.ToString() + "," + ((int)pt2.Altitude).ToString() + " ";
+                                    kml += pt2.Longitude.ToString(CultureInfo.InvariantCulture) + "," + pt2.Latitude.ToString(CultureInfo.InvariantCulture) + "," + ((int)pt2.Altitude).ToString() + " ";
                                 }
                                 kml += "\r\n</coordinates></LineString></Placemark></Folder>\r\n";
             
@@ -666,7 +667,7 @@ namespace KML_Tool
                     GeoCoordinate pt2 = tracks[i][j];
                     // Altitudes are truncated to whole metres, just as in the single-track
                     // version.
-                    kml += pt2.Longitude.ToString() + "," + pt2.Latitude.ToString() + "," + ((int)pt2.Altitude).ToString() + " ";
+                    kml += pt2.Longitude.ToString(CultureInfo.InvariantCulture) + "," + pt2.Latitude.ToString(CultureInfo.InvariantCulture) + "," + ((int)pt2.Altitude).ToString() + " ";
                 }
                 kml += "\r\n</coordinates>\r\n" +
           "</LineString>\r\n" +

@@ -5,6 +5,7 @@ using System.Device.Location;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Globalization;
 
 namespace KML_Tool
 {
@@ -393,11 +394,11 @@ namespace KML_Tool
 
                         // Each wall is a closed five-coordinate ring: bottom, top, next top, next
                         // bottom, and back to the first bottom.
-                        KMLFile.AppendLine($"{points[i].Longitude},{points[i].Latitude},{bottom} ");
-                        KMLFile.AppendLine($"{points[i].Longitude},{points[i].Latitude},{top} ");
-                        KMLFile.AppendLine($"{points[i + 1].Longitude},{points[i + 1].Latitude},{top} ");
-                        KMLFile.AppendLine($"{points[i + 1].Longitude},{points[i + 1].Latitude},{bottom} ");
-                        KMLFile.AppendLine($"{points[i].Longitude},{points[i].Latitude},{bottom} ");
+                        KMLFile.AppendLine(FormattableString.Invariant($"{points[i].Longitude},{points[i].Latitude},{bottom} "));
+                        KMLFile.AppendLine(FormattableString.Invariant($"{points[i].Longitude},{points[i].Latitude},{top} "));
+                        KMLFile.AppendLine(FormattableString.Invariant($"{points[i + 1].Longitude},{points[i + 1].Latitude},{top} "));
+                        KMLFile.AppendLine(FormattableString.Invariant($"{points[i + 1].Longitude},{points[i + 1].Latitude},{bottom} "));
+                        KMLFile.AppendLine(FormattableString.Invariant($"{points[i].Longitude},{points[i].Latitude},{bottom} "));
 
                         KMLFile.AppendLine(KML_Polygon_Close());
                     }
@@ -430,7 +431,7 @@ namespace KML_Tool
             // Supply the points in the slightly odd lon,lat,alt ordering
 
             foreach (GeoCoordinate pt in points)
-                KMLFile.AppendLine($"{pt.Longitude},{pt.Latitude},{(altitude == null ? pt.Altitude : altitude)} ");
+                KMLFile.AppendLine(FormattableString.Invariant($"{pt.Longitude},{pt.Latitude},{(altitude == null ? pt.Altitude : altitude)} "));
 
             KMLFile.AppendLine(KML_Polygon_Close(placemarkOpen));
 
@@ -503,7 +504,7 @@ namespace KML_Tool
             // Supply the points in the slightly odd lon,lat,alt ordering
 
             foreach (GeoCoordinate pt in points)
-                KMLFile.Append($"{pt.Longitude},{pt.Latitude},{pt.Altitude} ");
+                KMLFile.Append(FormattableString.Invariant($"{pt.Longitude},{pt.Latitude},{pt.Altitude} "));
 
             // The coordinates are written space-separated on one line, each with its point's own
             // Altitude, and this ends that line.
@@ -558,7 +559,7 @@ namespace KML_Tool
             if (labelPoint != null)
             {
                 KMLFile.AppendLine("<Point>");
-                KMLFile.AppendLine("<coordinates>" + labelPoint.Longitude + "," + labelPoint.Latitude + "</coordinates>");
+                KMLFile.AppendLine("<coordinates>" + labelPoint.Longitude.ToString(CultureInfo.InvariantCulture) + "," + labelPoint.Latitude.ToString(CultureInfo.InvariantCulture) + "</coordinates>");
                 KMLFile.AppendLine("</Point>");
             }
 
@@ -739,8 +740,8 @@ namespace KML_Tool
             if (viewPoint != null)
             {
                 KMLFile +=
-                    "<longitude>" + viewPoint.Longitude + "</longitude>\r\n" +
-                    "<latitude>" + viewPoint.Latitude + "</latitude>\r\n";
+                    "<longitude>" + viewPoint.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude>\r\n" +
+                    "<latitude>" + viewPoint.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude>\r\n";
             }
 
             KMLFile +=
