@@ -46,6 +46,12 @@ namespace KML_Tool
                     // try to guess the cause is wrong order and fix it temporary
                     strCoord = pref + strCoord.Substring(0, strCoord.Length - 1).Trim();
                 }
+                else
+                {
+                    // No direction letter at all: a blank stands in for it, so the degrees keep
+                    // their first digit.
+                    strCoord = " " + strCoord;
+                }
             }
 
             // ensure that all possible punctuation is replaced with blanks, easier to parse
