@@ -329,6 +329,10 @@ namespace KML_Tool {
                         // it is not repeated on the next block.
                         blockName += "<br />" + prev_description;
                         prev_description = "";
+                        // Version 1 uses the plain comma-separated title, as in the final flush.
+                        if(version == 1) {
+                            blockName = oa_title + "," + className + "," + baseDescription + "-" + topDescription;
+                        }
 
                         // 3.280839895013123 is 1/0.3048, turning metres back into feet, e.g. 914.4
                         // m gives 3000. Exaggeration is already applied, so these feet are scaled
