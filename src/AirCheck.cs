@@ -172,7 +172,7 @@ namespace KML_Tool
             double totalDegree = degreeEnd - degreeStart;
             if (rotation == "CLOCKWISE")
             {
-                if (totalDegree < 0) { totalDegree += 360; }
+                while (totalDegree < 0) { totalDegree += 360; }
             }
             else
             {

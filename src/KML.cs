@@ -331,7 +331,7 @@ namespace KML_Tool
                 {
                     // A clockwise span is made positive. For example, 350 to 10 becomes -340 + 360
                     // = 20 degrees.
-                    if (degreePerStepAdj < 0.0) // crosses north
+                    while (degreePerStepAdj < 0.0) // crosses north
                     {
                         degreePerStepAdj += 360.0;
                     }

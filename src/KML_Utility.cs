@@ -208,7 +208,7 @@ namespace KML_Tool
             {
                 // Clockwise ranges are made positive. Start 350 and end 10 give -340, wrapped to
                 // 20. An equal start and end leaves 0 and yields a single point.
-                if (degreeRange < 0) degreeRange = 360 + degreeRange;
+                while (degreeRange < 0) degreeRange = 360 + degreeRange;
             }
             else
             {
