@@ -588,7 +588,7 @@ namespace KML_Tool
                                 "<altitudeMode>absolute</altitudeMode>" +
                                 "<coordinates>\r\n";
                                     
-                                for (int i = 0; i < pts.Count - 1; i++)
+                                for (int i = 0; i < pts.Count; i++)
                                 {
                                     GeoCoordinate pt2 = pts[i];
                                     // The altitude is cast to int, which truncates toward zero.
