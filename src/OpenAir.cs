@@ -185,9 +185,8 @@ namespace KML_Tool {
             // Strip out comments
             int commentStart = oa_point.IndexOf("*");
             if(commentStart >= 0) {
-                // Assumes one separator character just before "*"; it is dropped along with the
-                // comment.
-                oa_point = oa_point.Substring(0, commentStart - 1).Trim();
+                // Any separator before "*" goes with the Trim.
+                oa_point = oa_point.Substring(0, commentStart).Trim();
             }
             // Clean up the format ready for parsing
             oa_point = oa_point.Replace(",", " ");

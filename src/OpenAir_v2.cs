@@ -60,7 +60,7 @@ namespace KML_Tool {
             // Strip out comments
             int commentStart = oa_point.IndexOf("*");
             if (commentStart >= 0) {
-                oa_point = oa_point.Substring(0, commentStart - 1).Trim();
+                oa_point = oa_point.Substring(0, commentStart).Trim();
             }
             // Clean up the format ready for parsing
             oa_point = oa_point.Replace(",", " ");
