@@ -338,6 +338,9 @@ namespace KML_Tool {
                         // too.
                         air.Add_Polygon(version, blockName, classCode, baseInMetres * 3.280839895013123, topInMetres * 3.280839895013123, oa_startDate, oa_endDate);
                     }
+                    // The *** text seen since the last AC describes the block that starts here.
+                    prev_description = next_description;
+                    next_description = "";
                     oa_rotation = "CLOCKWISE";
                     classCode = oa_lines[i].Substring(3).Trim();
                     classIndex = classNames.IndexOf(classCode);
@@ -405,11 +408,8 @@ namespace KML_Tool {
                     } catch { };
                 } else if(oa_lines[i].StartsWith("*** ")) {
                     // Fudge to find text descriptions of portions of airspace by following OpenAir comment format
-                    prev_description = next_description;
-                    // Descriptions shift by one: each *** line moves the pending text into
-                    // prev_description, which labels the block flushed at the next AC. A *** line
-                    // before a block therefore reaches it only if another *** line follows before
-                    // that block is flushed.
+                    // The text waits in next_description until the next AC line hands it to its
+                    // block.
                     next_description = oa_lines[i].Substring(4).Trim();
                     // Text that already has its own span keeps its styling; other text is shown at
                     // 70%.
