@@ -195,8 +195,12 @@ namespace KML_Tool
                     }
                 }
 
-                writer.WriteLine("</Document>");
-                writer.WriteLine("</kml>");
+                // Closed only over a header; with no B records at all the file stays empty.
+                if (!header)
+                {
+                    writer.WriteLine("</Document>");
+                    writer.WriteLine("</kml>");
+                }
                 writer.Close();
             }
             return (full_path);
