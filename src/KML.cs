@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Device.Location;
 using System.Globalization;
+using System.Security;
 
 namespace KML_Tool
 {
@@ -121,7 +122,7 @@ namespace KML_Tool
                 // Computed once per placemark and used only for the label point in the non-near
                 // case.
                 GeoCoordinate labelPoint = GPS.Calc_Centroid(points);
-                kmlPlacemark += "<Placemark>\r\n<name>" + placemarkName + "</name>\r\n<altitudeMode>"+altitudeMode+"</altitudeMode>";
+                kmlPlacemark += "<Placemark>\r\n<name>" + SecurityElement.Escape(placemarkName) + "</name>\r\n<altitudeMode>"+altitudeMode+"</altitudeMode>";
                 if (!visible)
                 {
                     kmlPlacemark += "<visibility>0</visibility>\r\n";
@@ -464,7 +465,7 @@ namespace KML_Tool
                         // The class name is used both as the folder title and, in
                         // Add_Placement_Layers, as the style for the "All" layer. It needs a
                         // StyleMap id above with the same text to pick up a colour.
-                        kml += "<Folder>\r\n<name>" + classNames[j] + "</name>\r\n" + visibility + layers[i][j] + "</Folder>\r\n";
+                        kml += "<Folder>\r\n<name>" + SecurityElement.Escape(classNames[j]) + "</name>\r\n" + visibility + layers[i][j] + "</Folder>\r\n";
                     }
                 }
                 kml += "</Folder>\r\n";

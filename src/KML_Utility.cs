@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Globalization;
+using System.Security;
 
 namespace KML_Tool
 {
@@ -538,7 +539,7 @@ namespace KML_Tool
             StringBuilder KMLFile = new StringBuilder();
 
             KMLFile.AppendLine("<Placemark>");
-            KMLFile.AppendLine($"<name>{placemarkName}</name>");
+            KMLFile.AppendLine($"<name>{SecurityElement.Escape(placemarkName)}</name>");
 
             // An empty altitudeMode omits the element.
             if (altitudeMode.Length > 0)
@@ -625,7 +626,7 @@ namespace KML_Tool
                 {
                     // Category folder
 
-                    sw.Write("<Folder>\r\n<name>" + category.name + "</name>\r\n");
+                    sw.Write("<Folder>\r\n<name>" + SecurityElement.Escape(category.name) + "</name>\r\n");
 
                     foreach (KML_Polygon pp in category.polygons)
                     {
