@@ -17,6 +17,7 @@ namespace KML_Tool.Tests {
         [InlineData("52:10:30 N", 52.175)]
         [InlineData("S33 52.5", -(33 + 52.5 / 60))]
         [InlineData("N52 10 305", 52 + 10 / 60.0 + 30.5 / 3600)]
+        [InlineData("52:10:30", 52.175)]
         public void Coordinates_Convert_To_Decimal_Degrees(string coordinate, double degrees) {
             Assert.Equal(degrees, GPS.Convert_To_DD(coordinate, 10), 9);
         }
@@ -48,6 +49,12 @@ namespace KML_Tool.Tests {
 
             GeoCoordinate turnpoint = new GeoCoordinate(52, -1, 1000, 500, 0, 0, 0);
             Assert.Equal(0.5, GPS.CalcDistance(turnpoint, KML_Utility.Circle(turnpoint, 10, 1000)[9]), 2);
+        }
+
+        [Fact]
+        public void Rhumb_Line_Bearings_Take_Degrees_And_Cross_The_Date_Line_The_Short_Way() {
+            Assert.Equal(45, GPS.Bearing(new GeoCoordinate(0, 0), new GeoCoordinate(1, 1)), 1);
+            Assert.Equal(90, GPS.Bearing(new GeoCoordinate(0, 179), new GeoCoordinate(0, -179)), 6);
         }
 
         [Fact]

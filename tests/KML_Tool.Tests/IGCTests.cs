@@ -26,14 +26,16 @@ namespace KML_Tool.Tests {
             string folder = TestFiles.NewFolder();
             string[] logs = {
                 TestFiles.Write(folder, "flight1.igc", TaskFlight),
-                TestFiles.Write(folder, "flight2.igc", "HFDTE140826", "HFPLTPILOT: John Flyer", "B1201355106343N00106198WA0058700558")
+                TestFiles.Write(folder, "flight2.igc", "HFDTE140826", "HFPLTPILOT: John Flyer", "B1201355106343N00106198WA0058700558"),
+                // The newer header forms: a label before the date, and the full pilot-in-charge label.
+                TestFiles.Write(folder, "flight3.igc", "HFDTEDATE:150826,01", "HFPLTPILOTINCHARGE: Max Glider", "B1301355106343N00106198WA0058700558")
             };
 
             string written = IGC.Write_KML_File(logs);
 
             Assert.Equal(Path.Combine(folder, "igc_combined.kml"), written.Replace('\\', '/'));
             XElement[] placemarks = XDocument.Load(Path.Combine(folder, "igc_combined.kml")).Root.Element(ns + "Document").Elements(ns + "Placemark").ToArray();
-            Assert.Equal(new[] { "Jane Pilot Thu Aug 13, 2026", "John Flyer Fri Aug 14, 2026" }, placemarks.Select(p => (string)p.Element(ns + "name")));
+            Assert.Equal(new[] { "Jane Pilot Thu Aug 13, 2026", "John Flyer Fri Aug 14, 2026", "Max Glider Sat Aug 15, 2026" }, placemarks.Select(p => (string)p.Element(ns + "name")));
             XElement[] lines = placemarks[0].Descendants(ns + "LineString").ToArray();
             string track = lines[0].Element(ns + "coordinates").Value.Trim();
             Assert.StartsWith((-6.198 / 60) + "," + (52 + 6.343 / 60) + ",558 ", track);

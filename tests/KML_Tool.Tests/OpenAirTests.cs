@@ -122,13 +122,57 @@ namespace KML_Tool.Tests {
         };
 
         [Fact]
-        public void AirCheck_Version_1_Attaches_Info_Boxes_And_An_End_Date_Adds_The_Validity() {
-            OpenAir version1 = new OpenAir(AirCheckAirspace, "airspace_uk_20261201.txt", "20261201", "20261231");
-            string js = version1.Generate_AirCheck(1);
+        public void AirCheck_Version_1_Gives_Every_Block_A_Plain_Info_Box_And_Version_2_Adds_The_Validity() {
+            OpenAir openAir = new OpenAir(AirCheckAirspace, "airspace_uk_20261201.txt", "20261201", "20261231");
+            string js = openAir.Generate_AirCheck(1);
             Assert.StartsWith("function addAirspace(map) {", js);
+            Assert.Contains("attachPolygonInfoBox(polygon, infoBox, 'TEST CTR,Class D,SFC-3500ft');", js);
             Assert.Contains("attachPolygonInfoBox(polygon, infoBox, 'R101,Restricted,2000ft-FL65');", js);
-            Assert.Contains("<br />Valid from 2026-12-01 to 2026-12-31", js);
+            Assert.DoesNotContain("<br />", js);
             Assert.DoesNotContain("airspace_functions", js);
+            Assert.Contains("<br />Valid from 2026-12-01 to 2026-12-31", openAir.Generate_AirCheck(2));
+        }
+
+        [Fact]
+        public void AirCheck_Bounds_Run_From_The_South_West_To_The_North_East_Corner_In_Any_Hemisphere() {
+            string[] airspace = {
+                "AC D", "AN EAST", "AL SFC", "AH FL65",
+                "DP 52:00:00 N 001:00:00 E", "DP 52:30:00 N 001:00:00 E", "DP 52:30:00 N 002:00:00 E",
+                "AC R", "AN SOUTH WEST", "AL SFC", "AH FL65",
+                "DP 33:00:00 S 070:00:00 W", "DP 33:30:00 S 070:00:00 W", "DP 33:30:00 S 071:00:00 W"
+            };
+            string js = new OpenAir(airspace, "airspace_uk_20261201.txt", "20261201").Generate_AirCheck(2);
+            string[] bounds = js.Split('\n').Where(l => l.StartsWith("polygon.bounds")).ToArray();
+            Assert.Equal("polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(52,1), new google.maps.LatLng(52.5,2));\r", bounds[0]);
+            Assert.Equal("polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(-33.5,-71), new google.maps.LatLng(-33,-70));\r", bounds[1]);
+
+            AirCheck01 airCheck01 = new AirCheck01();
+            airCheck01.Add_Point("52:00:00 N", "001:00:00 E");
+            airCheck01.Add_Point("52:30:00 N", "002:00:00 E");
+            airCheck01.Add_Polygon("EAST", "D", 0, 6500);
+            Assert.Contains("new google.maps.LatLngBounds(new google.maps.LatLng(52,1), new google.maps.LatLng(52.5,2))", airCheck01.Generate_Javascript());
+        }
+
+        [Fact]
+        public void A_Clockwise_Arc_Ending_Just_Short_Of_Its_Start_Goes_The_Long_Way_Round() {
+            // Seen from the centre the arc starts due east and ends some 9 degrees before it.
+            string[] airspace = {
+                "AC D", "AN REFLEX", "AL SFC", "AH FL65",
+                "V X=52:00:00 N 001:00:00 W",
+                "DB 52:00:00 N 000:55:00 W, 52:00:30 N 000:55:00 W"
+            };
+            OpenAir openAir = new OpenAir(airspace, "airspace_uk_20261201.txt", "20261201");
+            XNamespace ns = "http://earth.google.com/kml/2.0";
+            XElement placemark = XDocument.Parse(openAir.Generate_KML()).Descendants(ns + "Placemark").First();
+            // Start, 34 points between and end, closed on the start.
+            Assert.Equal(37, placemark.Descendants(ns + "coordinates").Skip(1).First().Value.Trim().Split(' ').Length);
+
+            string path = openAir.Generate_AirCheck(2).Split(new[] { "decodePath('" }, System.StringSplitOptions.None)[1].Split('\'')[0];
+            Assert.Equal(36, GooglePoints.Decode(path.Replace(@"\\", @"\")).Count());
+
+            OpenAir_v2 layered = new OpenAir_v2();
+            layered.Load(TestFiles.Write(TestFiles.NewFolder(), "airspace.txt", airspace));
+            Assert.Equal(36, layered.polygons[0].points.Count);
         }
 
         [Theory]
@@ -141,8 +185,11 @@ namespace KML_Tool.Tests {
         [InlineData("3500ft", 1066.8)]
         [InlineData("sfc", 0)]
         [InlineData("FLxx", 0)]
+        [InlineData("3500ft AMSL", 1066.8)]
+        [InlineData("2000 ft MSL", 609.6)]
         public void OpenAir_Heights_Convert_To_Metres(string height, double metres) {
             Assert.Equal(metres, new OpenAir().ConvertHeightToMetres(height), 6);
+            Assert.Equal(metres, new OpenAir_v2().ConvertHeightToMetres(height), 6);
         }
     }
 }
