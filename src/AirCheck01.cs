@@ -76,7 +76,8 @@ namespace KML_Tool
                     "map: map,\r\n" +
                     "strokeOpacity: 0.5,\r\n" +
                     "strokeWeight: 1,\r\n" +
-                    polygonFormats[classCode] + "});\r\n" +
+                    // Codes without a format of their own, such as Z or N, take the Other one.
+                    (polygonFormats.ContainsKey(classCode) ? polygonFormats[classCode] : polygonFormats["Other"]) + "});\r\n" +
                     "polygon.bounds = new google.maps.LatLngBounds(new google.maps.LatLng(" + bottomLatitude.ToString(CultureInfo.InvariantCulture) + "," + leftLongitude.ToString(CultureInfo.InvariantCulture) + "), new google.maps.LatLng(" + topLatitude.ToString(CultureInfo.InvariantCulture) + "," + rightLongitude.ToString(CultureInfo.InvariantCulture) + "));\r\n";
 
                 // Numbers are written with a decimal point whatever the culture, as JavaScript

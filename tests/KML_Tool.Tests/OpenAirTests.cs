@@ -154,6 +154,14 @@ namespace KML_Tool.Tests {
         }
 
         [Fact]
+        public void AirCheck_Draws_A_Class_Without_A_Format_Of_Its_Own_In_The_Other_Colours() {
+            string[] airspace = { "AC N", "AN NOTAM AREA", "AL SFC", "AH FL65", "DP 52:00:00 N 001:00:00 W", "DP 52:30:00 N 001:00:00 W", "DP 52:30:00 N 002:00:00 W" };
+            string js = new OpenAir(airspace, "airspace_uk_20261201.txt", "20261201").Generate_AirCheck(2);
+            Assert.Contains("fillColor: '#00FF0F', strokeColor: '#FF000F', fillOpacity: 0.25});", js);
+            Assert.Contains("polygon.airspaceClass=\"N\";", js);
+        }
+
+        [Fact]
         public void A_Clockwise_Arc_Ending_Just_Short_Of_Its_Start_Goes_The_Long_Way_Round() {
             // Seen from the centre the arc starts due east and ends some 9 degrees before it.
             string[] airspace = {
