@@ -79,15 +79,15 @@ namespace KML_Tool {
         public void Load(string file) {
             string[] lines = File.ReadAllLines(file);
             KML_Polygon p = new KML_Polygon();
-            int iFinish, nFinish;
+            int firstComma, secondComma;
             string classCode = "";
             string rotation = "";
             // Stays null until the first V X= line, then carries over between blocks.
             GeoCoordinate centrePoint = null;
 
-            foreach (string my_t in File.ReadAllLines(file)) {
+            foreach (string line in lines) {
                 //Loop though each line and take approriate action.
-                if (my_t.StartsWith("AC ")) {
+                if (line.StartsWith("AC ")) {
                     // Blocks with no points are dropped.
                     if (p.points.Count > 0) {
                         polygons.Add(p);
@@ -95,66 +95,65 @@ namespace KML_Tool {
                     //New airspace plot-area definition
                     p = new KML_Polygon();
                     rotation = "CLOCKWISE";
-                    classCode = my_t.Substring(3).Trim();
-                    int t2 = classNames.IndexOf(classCode);
-                    if (t2 < 0) {
+                    classCode = line.Substring(3).Trim();
+                    int classIndex = classNames.IndexOf(classCode);
+                    if (classIndex < 0) {
                         // Unknown codes get a "*"-prefixed category but a style without the star.
                         p.category = "*Class " + classCode;
                         p.style = "Class " + classCode;
-                        t2 = classNames.Count;
+                        classIndex = classNames.Count;
                         classNames.Add(p.category);
                     } else {
                         
-                        p.category = classNames[t2 + 1];
+                        p.category = classNames[classIndex + 1];
                         p.style = p.category;
                     }
-                } else if (my_t.StartsWith("AH ")) {
+                } else if (line.StartsWith("AH ")) {
                     // Top of airspace
-                    p.topDescription = my_t.Substring(3).Trim();
+                    p.topDescription = line.Substring(3).Trim();
                     p.top = ConvertHeightToMetres(p.topDescription);
-                } else if (my_t.StartsWith("AL ")) {
+                } else if (line.StartsWith("AL ")) {
                     // Base of airspace
-                    p.bottomDescription = my_t.Substring(3).Trim();
+                    p.bottomDescription = line.Substring(3).Trim();
                     p.bottom = ConvertHeightToMetres(p.bottomDescription);
-                } else if (my_t.StartsWith("AN ")) {
+                } else if (line.StartsWith("AN ")) {
                     // Airspace text title
-                    p.title = my_t.Substring(3).Trim();
-                } else if (my_t.StartsWith("DA ")) {
+                    p.title = line.Substring(3).Trim();
+                } else if (line.StartsWith("DA ")) {
                     // Points are arcs defined by latitude,longitude,length and two bearings
-                    iFinish = my_t.IndexOf(",");
+                    firstComma = line.IndexOf(",");
                     // Radius in metres here (nautical miles × 1852), where OpenAir passes
                     // kilometres, e.g. 2.5 gives 4630.
-                    double arcLength = Convert.ToDouble(my_t.Substring(3, iFinish - 3).Trim(), CultureInfo.InvariantCulture) * 1852;
-                    nFinish = my_t.IndexOf(",", iFinish + 1);
-                    int arcRadius = Convert.ToInt32(my_t.Substring(iFinish + 1, nFinish - iFinish - 1));
-                    int theta = Convert.ToInt32(my_t.Substring(nFinish + 1));
-                    p.points.AddRange(KML_Utility.Arc(centrePoint, arcRadius, theta, rotation, 10, arcLength));
-                } else if (my_t.StartsWith("DB ")) {
+                    double radiusInMetres = Convert.ToDouble(line.Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture) * 1852;
+                    secondComma = line.IndexOf(",", firstComma + 1);
+                    int degreeStart = Convert.ToInt32(line.Substring(firstComma + 1, secondComma - firstComma - 1));
+                    int degreeEnd = Convert.ToInt32(line.Substring(secondComma + 1));
+                    p.points.AddRange(KML_Utility.Arc(centrePoint, degreeStart, degreeEnd, rotation, 10, radiusInMetres));
+                } else if (line.StartsWith("DB ")) {
                     // Points defined by two sets of latitude,longitude
-                    iFinish = my_t.IndexOf(",");
-                    GeoCoordinate p1 = Get_Point(my_t.Substring(3, iFinish - 3).Trim());
-                    GeoCoordinate p2 = Get_Point(my_t.Substring(iFinish + 1).Trim());
+                    firstComma = line.IndexOf(",");
+                    GeoCoordinate p1 = Get_Point(line.Substring(3, firstComma - 3).Trim());
+                    GeoCoordinate p2 = Get_Point(line.Substring(firstComma + 1).Trim());
                     // The first point may not contain a comma, as the line is split at the first
                     // comma.
                     p.points.AddRange(KML_Utility.Arc(centrePoint, p1, p2, rotation, 10));
-                } else if (my_t.StartsWith("DC ")) {
+                } else if (line.StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    double arcLength = 1852 * Convert.ToDouble(my_t.Substring(3).Trim(), CultureInfo.InvariantCulture);
-                    p.points.AddRange(KML_Utility.Circle(centrePoint, 10, arcLength));
-                } else if (my_t.StartsWith("DP ")) {
+                    double radiusInMetres = 1852 * Convert.ToDouble(line.Substring(3).Trim(), CultureInfo.InvariantCulture);
+                    p.points.AddRange(KML_Utility.Circle(centrePoint, 10, radiusInMetres));
+                } else if (line.StartsWith("DP ")) {
                     // Points defined by a latitude,longitude pair
-                    GeoCoordinate prevP = Get_Point(my_t.Substring(3).Trim());
-                    p.points.Add(prevP);
-                } else if (my_t.StartsWith("V D=")) {
+                    p.points.Add(Get_Point(line.Substring(3).Trim()));
+                } else if (line.StartsWith("V D=")) {
                     // Determines whether rotation of arcs and circles is CLOCKWISE or ANTI-CLOCKWISE
-                    if (my_t.Substring(4).Trim() == "+") {
+                    if (line.Substring(4).Trim() == "+") {
                         rotation = "CLOCKWISE";
                     } else {
                         rotation = "ANTI-CLOCKWISE";
                     }
-                } else if (my_t.ToUpper().StartsWith("V X=")) {
+                } else if (line.ToUpper().StartsWith("V X=")) {
                     // Provides the (latitude,longitude) centre point of an arc or circle
-                    centrePoint = Get_Point(my_t.Substring(4).Trim());
+                    centrePoint = Get_Point(line.Substring(4).Trim());
                 }
             }// end of line loop
 
@@ -198,45 +197,45 @@ namespace KML_Tool {
         /// shares the points list, so only scalar fields may change.
         /// </summary>
         public KML_Polygon CalcPolygon(KML_Polygon p, string layer) {
-            KML_Polygon pString;
+            KML_Polygon layerPolygon;
 
             switch(layer) {
                 case "Below 1000m":
                     if(p.bottom > 1000) {
                         return null;
                     }
-                    pString = new KML_Polygon(p);
-                    if(pString.top > 1000) {
-                        pString.top = 1000;
+                    layerPolygon = new KML_Polygon(p);
+                    if(layerPolygon.top > 1000) {
+                        layerPolygon.top = 1000;
                     }
                     break;
                 case "Below 2000m":
                     if(p.bottom > 2000) {
                         return null;
                     }
-                    pString = new KML_Polygon(p);
-                    if(pString.top > 2000) {
-                        pString.top = 2000;
+                    layerPolygon = new KML_Polygon(p);
+                    if(layerPolygon.top > 2000) {
+                        layerPolygon.top = 2000;
                     }
                     break;
                 case "Below 3000m":
                     if(p.bottom > 3000) {
                         return null;
                     }
-                    pString = new KML_Polygon(p);
-                    if(pString.top > 3000) {
-                        pString.top = 3000;
+                    layerPolygon = new KML_Polygon(p);
+                    if(layerPolygon.top > 3000) {
+                        layerPolygon.top = 3000;
                     }
                     break;
                 case "All":
-                    pString = new KML_Polygon(p);
+                    layerPolygon = new KML_Polygon(p);
                     break;
                 // Unknown layer names give null.
                 default:
                     return null;
             }
 
-            return pString;
+            return layerPolygon;
         }
     }
 }
