@@ -210,9 +210,9 @@ namespace KML_Tool {
         /// <returns>String containing the KML contents</returns>
         public string Generate_KML() {
             KML kml = new KML();
-            int iFinish;
-            int arcRadius;
-            double arcLength;
+            int firstComma;
+            int degreeStart;
+            double radiusKm;
 
             for(int i = 0; i < oa_lines.Length; i++) {
                 // Each AC starts a block and closes the previous one, so a block's data is
@@ -249,28 +249,28 @@ namespace KML_Tool {
                     oa_title = oa_lines[i].Substring(3).Trim();
                 } else if(oa_lines[i].StartsWith("DA ")) {
                     // Points are arcs defined by latitude,longitude,length and two bearings
-                    iFinish = oa_lines[i].IndexOf(",");
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, iFinish - 3).Trim(), CultureInfo.InvariantCulture);
-                    int nFinish = oa_lines[i].IndexOf(",", iFinish + 1);
+                    firstComma = oa_lines[i].IndexOf(",");
+                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture);
+                    int secondComma = oa_lines[i].IndexOf(",", firstComma + 1);
                     // The second and third fields must be whole numbers; Convert.ToInt32 throws on
                     // a decimal point.
-                    arcRadius = Convert.ToInt32(oa_lines[i].Substring(iFinish + 1, nFinish - iFinish - 1));
-                    int theta = Convert.ToInt32(oa_lines[i].Substring(nFinish + 1));
+                    degreeStart = Convert.ToInt32(oa_lines[i].Substring(firstComma + 1, secondComma - firstComma - 1));
+                    int degreeEnd = Convert.ToInt32(oa_lines[i].Substring(secondComma + 1));
                     // Uses the centre from the last V X= line, which carries over between blocks.
-                    kml.Add_Arc(centrePoint, arcRadius, theta, oa_rotation, arcLength, 10);
+                    kml.Add_Arc(centrePoint, degreeStart, degreeEnd, oa_rotation, radiusKm, 10);
                 } else if(oa_lines[i].StartsWith("DB ")) {
                     // Points defined by two sets of latitude,longitude
-                    iFinish = oa_lines[i].IndexOf(",");
+                    firstComma = oa_lines[i].IndexOf(",");
                     // Split at the first comma, so the first point may not use a comma between its
                     // latitude and longitude.
-                    GeoCoordinate p1 = Get_Point(oa_lines[i].Substring(3, iFinish - 3).Trim());
-                    GeoCoordinate p2 = Get_Point(oa_lines[i].Substring(iFinish + 1).Trim());
+                    GeoCoordinate p1 = Get_Point(oa_lines[i].Substring(3, firstComma - 3).Trim());
+                    GeoCoordinate p2 = Get_Point(oa_lines[i].Substring(firstComma + 1).Trim());
                     kml.Add_Arc(centrePoint, p1, p2, oa_rotation, 10);
                 } else if(oa_lines[i].StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
+                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
                     // DC gives a radius in nautical miles, converted to kilometres as for DA.
-                    kml.Add_Circle(centrePoint, arcLength, 10);
+                    kml.Add_Circle(centrePoint, radiusKm, 10);
                 } else if(oa_lines[i].StartsWith("DP ")) {
                     // Points defined by a latitude,longitude pair
                     previousPoint = Get_Point(oa_lines[i].Substring(3).Trim());
@@ -303,8 +303,8 @@ namespace KML_Tool {
         /// <returns>String containing the Javascript implementation</returns>
         public string Generate_AirCheck(int version = 2) {
             AirCheck air = new AirCheck(airspaceFilename);
-            int iFinish;
-            double arcLength;
+            int firstComma;
+            double radiusKm;
             // No block has been read yet in this run, whatever an earlier run left behind.
             classCode = "";
 
@@ -362,24 +362,24 @@ namespace KML_Tool {
                     oa_title = oa_lines[i].Substring(3).Trim();
                 } else if(oa_lines[i].StartsWith("DA ")) {
                     // Points are arcs defined by latitude,longitude,length and two bearings
-                    iFinish = oa_lines[i].IndexOf(",");
+                    firstComma = oa_lines[i].IndexOf(",");
                     // Nautical miles to kilometres, as in Generate_KML.
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, iFinish - 3).Trim(), CultureInfo.InvariantCulture);
-                    int nFinish = oa_lines[i].IndexOf(",", iFinish + 1);
-                    int arcRadius = Convert.ToInt32(oa_lines[i].Substring(iFinish + 1, nFinish - iFinish - 1));
-                    int theta = Convert.ToInt32(oa_lines[i].Substring(nFinish + 1));
-                    air.Add_Arc(centrePoint, arcRadius, theta, oa_rotation, arcLength, 10);
+                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture);
+                    int secondComma = oa_lines[i].IndexOf(",", firstComma + 1);
+                    int degreeStart = Convert.ToInt32(oa_lines[i].Substring(firstComma + 1, secondComma - firstComma - 1));
+                    int degreeEnd = Convert.ToInt32(oa_lines[i].Substring(secondComma + 1));
+                    air.Add_Arc(centrePoint, degreeStart, degreeEnd, oa_rotation, radiusKm, 10);
                 } else if(oa_lines[i].StartsWith("DB ")) {
                     // Points defined by two sets of latitude,longitude
-                    iFinish = oa_lines[i].IndexOf(",");
+                    firstComma = oa_lines[i].IndexOf(",");
                     // Split at the first comma, so the first point may not contain a comma.
-                    GeoCoordinate p1 = Get_Point(oa_lines[i].Substring(3, iFinish - 3).Trim());
-                    GeoCoordinate p2 = Get_Point(oa_lines[i].Substring(iFinish + 1).Trim());
+                    GeoCoordinate p1 = Get_Point(oa_lines[i].Substring(3, firstComma - 3).Trim());
+                    GeoCoordinate p2 = Get_Point(oa_lines[i].Substring(firstComma + 1).Trim());
                     air.Add_Arc(centrePoint, p1, p2, oa_rotation, 10);
                 } else if(oa_lines[i].StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    arcLength = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
-                    air.Add_Circle(centrePoint, arcLength, 10);
+                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
+                    air.Add_Circle(centrePoint, radiusKm, 10);
                 } else if(oa_lines[i].StartsWith("DP ")) {
                     // Points defined by a latitude,longitude pair
                     previousPoint = Get_Point(oa_lines[i].Substring(3).Trim());
@@ -400,11 +400,10 @@ namespace KML_Tool {
                         // Text after "*END " is parsed as a date and stored as yyyyMMdd; it sets
                         // the end date for the current block and every later one. Unparseable text
                         // is ignored by the empty catch.
-                        string t3 = oa_lines[i].Substring(5).Trim();
-                        DateTime dt3 = DateTime.Parse(t3);
+                        DateTime endDate = DateTime.Parse(oa_lines[i].Substring(5).Trim());
                         // The extreme DateTime values are not taken as an end date.
-                        if(dt3 != DateTime.MinValue && dt3 != DateTime.MaxValue)
-                            oa_endDate = dt3.ToString("yyyyMMdd");
+                        if(endDate != DateTime.MinValue && endDate != DateTime.MaxValue)
+                            oa_endDate = endDate.ToString("yyyyMMdd");
                     } catch { };
                 } else if(oa_lines[i].StartsWith("*** ")) {
                     // Fudge to find text descriptions of portions of airspace by following OpenAir comment format
