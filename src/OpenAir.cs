@@ -149,25 +149,25 @@ namespace KML_Tool {
                 heightInMetres = 0;
             } else if(oa_height.IndexOf("feet") > 0) {
                 if(int.TryParse(oa_height.Substring(0, oa_height.IndexOf("feet")).Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             } else if(oa_height.StartsWith("FL")) {
                 // Flight levels are hundreds of feet: FL65 gives 6500 ft, 1981.2 m.
                 if(int.TryParse(oa_height.Substring(2).Trim(), out flightLevel)) {
-                    heightInMetres = flightLevel * 100 * 0.3048;
+                    heightInMetres = flightLevel * 100 * GPS.FeetToMetres;
                 }
             } else if(oa_height.EndsWith("ALT")) {
                 if(int.TryParse(oa_height.Substring(0, oa_height.Length - 3).Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             } else if(oa_height.EndsWith("MSL")) {
                 // A feet unit or the A of AMSL may stand before MSL, as in 3500ft AMSL.
                 if(int.TryParse(oa_height.Substring(0, oa_height.Length - 3).TrimEnd(' ', 'A', 'F', 'T', 'f', 't').Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             } else if(oa_height.EndsWith("ft")) {
                 if(int.TryParse(oa_height.Substring(0, oa_height.Length - 2).Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             }
 
@@ -250,7 +250,7 @@ namespace KML_Tool {
                 } else if(oa_lines[i].StartsWith("DA ")) {
                     // Points are arcs defined by latitude,longitude,length and two bearings
                     firstComma = oa_lines[i].IndexOf(",");
-                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture);
+                    radiusKm = GPS.NauticalMilesToKilometres * Convert.ToDouble(oa_lines[i].Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture);
                     int secondComma = oa_lines[i].IndexOf(",", firstComma + 1);
                     // The second and third fields must be whole numbers; Convert.ToInt32 throws on
                     // a decimal point.
@@ -268,7 +268,7 @@ namespace KML_Tool {
                     kml.Add_Arc(centrePoint, p1, p2, oa_rotation, 10);
                 } else if(oa_lines[i].StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
+                    radiusKm = GPS.NauticalMilesToKilometres * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
                     // DC gives a radius in nautical miles, converted to kilometres as for DA.
                     kml.Add_Circle(centrePoint, radiusKm, 10);
                 } else if(oa_lines[i].StartsWith("DP ")) {
@@ -333,10 +333,10 @@ namespace KML_Tool {
                             blockName = oa_title + "," + className + "," + baseDescription + "-" + topDescription;
                         }
 
-                        // 3.280839895013123 is 1/0.3048, turning metres back into feet, e.g. 914.4
+                        // MetresToFeet is 1/FeetToMetres, turning metres back into feet, e.g. 914.4
                         // m gives 3000. Exaggeration is already applied, so these feet are scaled
                         // too.
-                        air.Add_Polygon(version, blockName, classCode, baseInMetres * 3.280839895013123, topInMetres * 3.280839895013123, oa_startDate, oa_endDate);
+                        air.Add_Polygon(version, blockName, classCode, baseInMetres * GPS.MetresToFeet, topInMetres * GPS.MetresToFeet, oa_startDate, oa_endDate);
                     }
                     // The *** text seen since the last AC describes the block that starts here.
                     prev_description = next_description;
@@ -364,7 +364,7 @@ namespace KML_Tool {
                     // Points are arcs defined by latitude,longitude,length and two bearings
                     firstComma = oa_lines[i].IndexOf(",");
                     // Nautical miles to kilometres, as in Generate_KML.
-                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture);
+                    radiusKm = GPS.NauticalMilesToKilometres * Convert.ToDouble(oa_lines[i].Substring(3, firstComma - 3).Trim(), CultureInfo.InvariantCulture);
                     int secondComma = oa_lines[i].IndexOf(",", firstComma + 1);
                     int degreeStart = Convert.ToInt32(oa_lines[i].Substring(firstComma + 1, secondComma - firstComma - 1));
                     int degreeEnd = Convert.ToInt32(oa_lines[i].Substring(secondComma + 1));
@@ -378,7 +378,7 @@ namespace KML_Tool {
                     air.Add_Arc(centrePoint, p1, p2, oa_rotation, 10);
                 } else if(oa_lines[i].StartsWith("DC ")) {
                     // Points are defined by width of arc around a circle
-                    radiusKm = 1.852 * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
+                    radiusKm = GPS.NauticalMilesToKilometres * Convert.ToDouble(oa_lines[i].Substring(3).Trim(), CultureInfo.InvariantCulture);
                     air.Add_Circle(centrePoint, radiusKm, 10);
                 } else if(oa_lines[i].StartsWith("DP ")) {
                     // Points defined by a latitude,longitude pair
@@ -436,7 +436,7 @@ namespace KML_Tool {
             prev_description = "";
             next_description = "";
             // Final flush for the last block, which has no following AC.
-            air.Add_Polygon(version, blockName, classCode, baseInMetres * 3.280839895013123, topInMetres * 3.280839895013123, oa_startDate, oa_endDate);
+            air.Add_Polygon(version, blockName, classCode, baseInMetres * GPS.MetresToFeet, topInMetres * GPS.MetresToFeet, oa_startDate, oa_endDate);
             return air.Generate_Javascript(version);
         }
     }

@@ -31,24 +31,24 @@ namespace KML_Tool {
                 heightInMetres = 0;
             } else if (oa_height.IndexOf("feet") > 0) {
                 if (int.TryParse(oa_height.Substring(0, oa_height.IndexOf("feet")).Trim(), out height)) {
-                    heightInMetres = height*0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             } else if (oa_height.StartsWith("FL")) {
                 if (int.TryParse(oa_height.Substring(2).Trim(), out flightLevel)) {
-                    heightInMetres = flightLevel * 100 * 0.3048;
+                    heightInMetres = flightLevel * 100 * GPS.FeetToMetres;
                 }
             } else if (oa_height.EndsWith("ALT")) {
                 if (int.TryParse(oa_height.Substring(0, oa_height.Length - 3).Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             } else if (oa_height.EndsWith("MSL")) {
                 // A feet unit or the A of AMSL may stand before MSL, as in 3500ft AMSL.
                 if (int.TryParse(oa_height.Substring(0, oa_height.Length - 3).TrimEnd(' ', 'A', 'F', 'T', 'f', 't').Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             } else if (oa_height.EndsWith("ft")) {
                 if (int.TryParse(oa_height.Substring(0, oa_height.Length - 2).Trim(), out height)) {
-                    heightInMetres = height * 0.3048;
+                    heightInMetres = height * GPS.FeetToMetres;
                 }
             }
 

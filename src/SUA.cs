@@ -63,7 +63,7 @@ namespace KML_Tool
                     {
                         // Flight levels are hundreds of feet, so FL35 gives 3500 ft, which is
                         // 1066.8 m.
-                        result = fl * 100 * 0.3048;
+                        result = fl * 100 * GPS.FeetToMetres;
                     }
                 }
                 else
@@ -71,7 +71,7 @@ namespace KML_Tool
                     {
                         if (Int32.TryParse(sua_height.Substring(0, sua_height.Length - 3).Trim(), out h))
                         {
-                            result = h * 0.3048;
+                            result = h * GPS.FeetToMetres;
                         }
                     }
                     else
@@ -79,7 +79,7 @@ namespace KML_Tool
                         {
                             if (Int32.TryParse(sua_height.Substring(0, sua_height.Length - 3).Trim(), out h))
                             {
-                                result = h * 0.3048;
+                                result = h * GPS.FeetToMetres;
                             }
                         }
             // Heights that do not match a known form, or whose number fails to parse, give 0.
@@ -115,7 +115,7 @@ namespace KML_Tool
                 p2 = sua_arc.IndexOf(" ", p + 1);
                 str_Radius_Miles = sua_arc.Substring(p + 7, p2 - p - 7);
                 sua_radius = Convert.ToDouble(str_Radius_Miles, CultureInfo.InvariantCulture);
-                sua_radius = 1.852 * sua_radius;     // change from nautical miles to km
+                sua_radius = GPS.NauticalMilesToKilometres * sua_radius;     // change from nautical miles to km
 
                 p = sua_arc.IndexOf("CENTRE");
                 p2 = sua_arc.IndexOf(" ", p + 1);
