@@ -129,8 +129,8 @@ namespace KML_Tool
 
         public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, int degreePerStep)
         {
-            double z = centrePoint.GetDistanceTo(startPoint) / 1000;
-            Add_Arc(centrePoint, startPoint, endPoint, rotation, z, degreePerStep);
+            double radiusKm = centrePoint.GetDistanceTo(startPoint) / 1000;
+            Add_Arc(centrePoint, startPoint, endPoint, rotation, radiusKm, degreePerStep);
         }
 
         public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, double radiusKm, int degreePerStep)
@@ -164,8 +164,6 @@ namespace KML_Tool
 
         public void Add_Arc(GeoCoordinate centrePoint, double degreeStart, double degreeEnd, string rotation, double radiusKm, int degreePerStep)
         {
-            GeoCoordinate pt = new GeoCoordinate();
-
             degreePerStep = Math.Abs(degreePerStep);
             double degree;
             // The span is normalised into the rotation's direction. For example, anticlockwise
@@ -187,8 +185,7 @@ namespace KML_Tool
             degree = degreeStart;
             for (int j = 0; j <= i; j++)
             {
-                pt = GPS.Calc_Point(centrePoint, degree, radiusKm);
-                points.Add(pt);
+                points.Add(GPS.Calc_Point(centrePoint, degree, radiusKm));
                 degree += degreePerStep;
             }
         }

@@ -112,8 +112,8 @@ namespace KML_Tool
         public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, int degreePerStep)
         {
             // GetDistanceTo returns metres; dividing by 1000 gives the radius in kilometres.
-            double z = centrePoint.GetDistanceTo(startPoint) / 1000;
-            Add_Arc(centrePoint, startPoint, endPoint, rotation, z, degreePerStep);
+            double radiusKm = centrePoint.GetDistanceTo(startPoint) / 1000;
+            Add_Arc(centrePoint, startPoint, endPoint, rotation, radiusKm, degreePerStep);
         }
 
         public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, double radiusKm, int degreePerStep)
@@ -148,8 +148,6 @@ namespace KML_Tool
 
         public void Add_Arc(GeoCoordinate centrePoint, double degreeStart, double degreeEnd, string rotation, double radiusKm, int degreePerStep)
         {
-            GeoCoordinate pt = new GeoCoordinate();
-
             degreePerStep = Math.Abs(degreePerStep);
             double degree;
             // The span is normalised into the rotation's direction. For example, clockwise from
@@ -172,8 +170,7 @@ namespace KML_Tool
             degree = degreeStart;
             for (int j = 0; j <= i; j++)
             {
-                pt = GPS.Calc_Point(centrePoint, degree, radiusKm);
-                points.Add(pt);
+                points.Add(GPS.Calc_Point(centrePoint, degree, radiusKm));
                 degree += degreePerStep;
             }
         }

@@ -293,7 +293,6 @@ namespace KML_Tool
         /// </summary>
         public void Add_Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, double radiusKm, int degreePerStep)
         {
-            GeoCoordinate pointAdded = new GeoCoordinate();
             // "CIRCLE" ignores the start and end points and draws a full clockwise ring.
             if (rotation == "CIRCLE")
             {
@@ -323,18 +322,17 @@ namespace KML_Tool
         /// </summary>
         public void Add_Arc(GeoCoordinate centrePoint, double degreeStart, double degreeEnd, string rotation, double radiusKm, int degreePerStep)
         {
-            GeoCoordinate pointAdded = new GeoCoordinate();
             degreePerStep = Math.Abs(degreePerStep);
             double degree;
-            double degreePerStepAdj = degreeEnd - degreeStart;
+            double degreeRange = degreeEnd - degreeStart;
             {
                 if (rotation == "CLOCKWISE")
                 {
                     // A clockwise span is made positive. For example, 350 to 10 becomes -340 + 360
                     // = 20 degrees.
-                    while (degreePerStepAdj < 0.0) // crosses north
+                    while (degreeRange < 0.0) // crosses north
                     {
-                        degreePerStepAdj += 360.0;
+                        degreeRange += 360.0;
                     }
                 }
                 else
@@ -342,9 +340,9 @@ namespace KML_Tool
                     // An anticlockwise span is made negative, and the step is negated to match.
                     // For example, 10 to 350 becomes 340 - 360 = -20, so with a 10-degree step the
                     // points fall at 10, 0 and -10.
-                    if (degreePerStepAdj > 0.0)
+                    if (degreeRange > 0.0)
                     {
-                        degreePerStepAdj -= 360.0;
+                        degreeRange -= 360.0;
                     }
                     degreePerStep = -degreePerStep;
                 }
@@ -352,7 +350,7 @@ namespace KML_Tool
             // Convert.ToInt32 rounds to the nearest integer, with halves going to the even number.
             // The span is therefore not always hit exactly. For example, 25 degrees at 10 per step
             // gives 2 steps, and the last point lands at 20 degrees rather than 25.
-            int steps = Convert.ToInt32(Math.Abs(degreePerStepAdj / degreePerStep));
+            int steps = Convert.ToInt32(Math.Abs(degreeRange / degreePerStep));
 
             degree = degreeStart;
 
@@ -361,8 +359,7 @@ namespace KML_Tool
                 // first and the ring closes. Equal start and end bearings give a single point.
                 for (int j = 0; j <= steps; j++)
                 {
-                    pointAdded = GPS.Calc_Point(centrePoint, degree, radiusKm);
-                    points.Add(pointAdded);
+                    points.Add(GPS.Calc_Point(centrePoint, degree, radiusKm));
                     degree += degreePerStep;
                 }
         }
