@@ -129,7 +129,6 @@ namespace KML_Tool
         public static List<GeoCoordinate> Arc(GeoCoordinate centrePoint, GeoCoordinate startPoint, GeoCoordinate endPoint, string rotation, int degreePerStep = 10, double radius = 500.0)
         {
             List<GeoCoordinate> points = new List<GeoCoordinate>();
-            GeoCoordinate pt = new GeoCoordinate();
 
             // Full circle - no start and end are required
 
@@ -183,7 +182,6 @@ namespace KML_Tool
         public static List<GeoCoordinate> Arc(GeoCoordinate centrePoint, double degreeStart, double degreeEnd, string rotation, int degreePerStep = 10, double radius = 500.0)
         {
             List<GeoCoordinate> points = new List<GeoCoordinate>();
-            GeoCoordinate pt = new GeoCoordinate();
 
             int iterations;
             // A centre point with HorizontalAccuracy above zero overrides the radius argument.
@@ -234,8 +232,7 @@ namespace KML_Tool
             // and stops 5° short.
             for (int i = 0; i <= iterations; i++)
             {
-                pt = GPS.Calc_Point(centrePoint, degrees, radiusInKm);
-                points.Add(pt);
+                points.Add(GPS.Calc_Point(centrePoint, degrees, radiusInKm));
                 degrees += degreePerStep;
             }
             return points;
@@ -601,7 +598,7 @@ namespace KML_Tool
         {
             List<KML_Layer> layers = BuildLayers(polygons, CalcLayers, CalcPolygon);
 
-            string layerNames = "";
+            string placemarkName = "";
 
             if (writeHeader)
                 sw.Write(KML_Header());
@@ -628,26 +625,26 @@ namespace KML_Tool
 
                     sw.Write("<Folder>\r\n<name>" + SecurityElement.Escape(category.name) + "</name>\r\n");
 
-                    foreach (KML_Polygon pp in category.polygons)
+                    foreach (KML_Polygon polygon in category.polygons)
                     {
                         // Polygons without points are skipped, but their category folder is still
                         // written.
-                        if (pp.points.Count > 0)
+                        if (polygon.points.Count > 0)
                         {
                             // A ring is closed by repeating its first point when the last one
                             // differs, and GeoCoordinate.Equals compares latitude and longitude.
                             // This changes the points list of the stored polygon. The wall loop in
                             // KML_Polygon needs the ring closed to draw its last wall.
-                            if (!pp.points[0].Equals(pp.points[pp.points.Count - 1]))
-                                pp.points.Add(pp.points[0]);
+                            if (!polygon.points[0].Equals(polygon.points[polygon.points.Count - 1]))
+                                polygon.points.Add(polygon.points[0]);
 
                             // Title T, category C and descriptions B and U give the placemark name
                             // "T,C,B-U".
-                            layerNames = pp.title + "," + pp.category + "," + pp.bottomDescription + "-" + pp.topDescription;
+                            placemarkName = polygon.title + "," + polygon.category + "," + polygon.bottomDescription + "-" + polygon.topDescription;
 
                             // Always written as 3D. A bottom of zero or less gives one extruded
                             // polygon, otherwise a top, a bottom and the walls.
-                            sw.Write(KML_Polygon(pp.points, true, pp.bottom, pp.top, layerNames, pp.style));
+                            sw.Write(KML_Polygon(polygon.points, true, polygon.bottom, polygon.top, placemarkName, polygon.style));
                         }
                     }
                     // Close category folder
