@@ -65,7 +65,7 @@ namespace KML_Tool
 
                 currentLng += (sum & 1) == 1 ? ~(sum >> 1) : (sum >> 1);
 
-                yield return new GeoCoordinate() { Latitude = Convert.ToDouble(currentLat) / 1E5, Longitude = Convert.ToDouble(currentLng) / 1E5 };
+                yield return new GeoCoordinate() { Latitude = currentLat / 1E5, Longitude = currentLng / 1E5 };
             }
         }
         /// <summary>
@@ -77,7 +77,7 @@ namespace KML_Tool
             var str = new StringBuilder();
             var prevLat = 0;
             var prevLng = 0;
-            Action<int> processsDiff = diff =>
+            Action<int> processDiff = diff =>
             {
                 // Shifting left and inverting negatives puts the sign in bit 0. For example, diff
                 // -1 gives val -2, then ~(-2) = 1, which is written as the character (char)64.
@@ -96,13 +96,12 @@ namespace KML_Tool
             {
                 currentLat = (int)Math.Round(p.Latitude * 1E5);
                 currentLng = (int)Math.Round(p.Longitude * 1E5);
-                processsDiff(currentLat - prevLat);
-                processsDiff(currentLng - prevLng);
+                processDiff(currentLat - prevLat);
+                processDiff(currentLng - prevLng);
                 prevLat = currentLat;
                 prevLng = currentLng;
             }
-            var res = str.ToString();
-            return res;
+            return str.ToString();
         }
 
     }
