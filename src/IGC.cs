@@ -25,10 +25,10 @@ namespace KML_Tool
         public IGC(String file)
         {
             igc_file = file;
-            Read_IGC_File_task(file);
+            Read_IGC_File(file);
         }
 
-        private void Read_IGC_File_task(string file)
+        private void Read_IGC_File(string file)
         {
             string[] igc_lines = File.ReadAllLines(file);
 
